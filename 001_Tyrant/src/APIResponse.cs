@@ -268,7 +268,7 @@ public class APIResponse : GameServiceResponse
 
         // Only these three steps wait on IsReady. The manager calls above run regardless, and when
         // managers are not ready these steps are skipped.
-        if (DorvaDex.AbstractManagers.IsReady)
+        if (Managers.IsReady)
         {
             updateData();
 

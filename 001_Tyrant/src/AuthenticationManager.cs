@@ -1,4 +1,3 @@
-using DorvaDex.Utility;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Tyrant.Utils;
-using DorvaDex.Utility;
 
 /// <summary>
 /// Card manager.  Used to handle all static card data.

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Gamelogic.Extensions;
-using com.telritra.util;
 
 public class CombatOutcomePopup : Popup {
     public RewardDisplay Rewards;

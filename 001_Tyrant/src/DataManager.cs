@@ -86,7 +86,7 @@ public class DataManager : GameManager
 		float startTime = Time.time;
 
 		// The tick count makes every request URL unique, so cached copies are not reused.
-		var www = DorvaDex.AbstractManagers.WWW.Begin(string.Format("{0}{1}?p={2}",Managers.App.ZaldatraServerUrl, resourceURL, System.DateTime.Now.Ticks));
+		var www = Managers.WWW.Begin(string.Format("{0}{1}?p={2}",Managers.App.ZaldatraServerUrl, resourceURL, System.DateTime.Now.Ticks));
 		yield return www;
 		Debug.Log ("Loading XML " + key + " took " + (Time.time - startTime) + " seconds");
 

@@ -65,7 +65,7 @@ public class KongGameObject : MonoBehaviour
 		{
 			foreach (string key in Managers.Analytics.CommonFields.keys)
 			{
-				string value = Utils.JSONUtils.ToJSONString(Managers.Analytics.CommonFields, key, string.Empty);
+				string value = Tyrant.Utils.JSONUtils.ToJSONString(Managers.Analytics.CommonFields, key, string.Empty);
 				commonProps.Add(key, value);
 			}
 		}

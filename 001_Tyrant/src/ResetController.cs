@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorvaDex;
 using Tyrant;
 
 [AddComponentMenu("Tyrant/Reset/Reset Controller")]
@@ -21,7 +20,7 @@ public class ResetController : MonoBehaviour
 	{
 		// Shutdown leads to startup via OnManagersShutdown, and readiness then returns to the base
 		// screen.
-		AbstractManagers.ForceShutdown();
+		Managers.ForceShutdown();
 	}
 
 	void OnDestroy()
@@ -36,7 +35,7 @@ public class ResetController : MonoBehaviour
 
 	private void OnManagersShutdown()
 	{
-		AbstractManagers.ForceStartup();
+		Managers.ForceStartup();
 	}
 
 	private void OnManagersBecameReady()

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using Tyrant.Utils;
-using MelronoCore;
-using MelronoPackages;
 
 [AddComponentMenu("Tyrant/Managers/Screen Manager")]
 public partial class ScreenManager : GameManager
@@ -122,7 +120,7 @@ public partial class ScreenManager : GameManager
 	
 	private IEnumerator WaitForReady()
 	{
-		while (!MelronoCore.AbstractManagers.IsReady)
+		while (!Managers.IsReady)
 			yield return 0;		
 		
 		// make sure loading screen doesn't finish too quickly
@@ -171,7 +169,7 @@ public partial class ScreenManager : GameManager
 
         // Calls made during the startup loading screen return false here; _nextScreen keeps the
         // target for later.
-        if (_isLoading || !MelronoCore.AbstractManagers.IsReady)
+        if (_isLoading || !Managers.IsReady)
         {
             Debug.Log("waiting for screen load...");
             return false;
@@ -296,7 +294,7 @@ public partial class ScreenManager : GameManager
             yield return 0;
 
         // More important than even the fade is ensuring that managers are ready to start loading
-        while(!MelronoCore.AbstractManagers.IsReady)
+        while(!Managers.IsReady)
             yield return 0;
 
         // Every object in the old scene that is not kept alive is destroyed here, so this must

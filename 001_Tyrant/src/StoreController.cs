@@ -4,7 +4,6 @@ using UnityEngine;
 using Tyrant;
 using Tyrant.Data;
 using Tyrant.Utils;
-using P31RestKit;
 using LitJson;
 
 [AddComponentMenu("Tyrant/Store/Store Controller")]

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Tyrant.Utils;
-using SimpleJSON;
 
 public class UpgradeManager : GameManager
 {
