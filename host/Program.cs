@@ -1,0 +1,105 @@
+// The start: what Unity and the boot scene would do, and nothing more. It builds the boot scene's
+// objects (the Managers object with every manager and its inspector values, the "Kongregate"
+// object, the camera, blank placeholders for the screen overlays and popups), points
+// AppManager.DevUrl at the server given by --server, and runs frames until stopped (or --seconds N).
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string server = "http://127.0.0.1:8080/";
+		double seconds = 0;
+		for (int i = 0; i + 1 < args.Length; i++)
+		{
+			if (args[i] == "--server") server = args[i + 1];
+			if (args[i] == "--seconds") seconds = double.Parse(args[i + 1], CultureInfo.InvariantCulture);
+		}
+
+		// The managers object is filled while inactive, so every Awake sees its inspector values.
+		GameObject boot = Named("Managers", null);
+		boot.SetActive(false);
+		Named("Camera", boot).AddComponent<tk2dCamera>();
+		foreach (string manager in ("AppManager AnalyticsManager AchievementManager AssetBundleManager AudioManager AuthenticationManager " +
+			"CardManager CombatManager DataManager InitializationManager InventoryManager ScreenManager TutorialManager UpgradeManager " +
+			"PlayerManager DeckManager MissionManager FusionManager EquipmentManager FactionManager GameTimeManager StoreManager " +
+			"EventsManager EffectsManager EntityManager SpriteManager IAPWebManager IAPMockManager CinematicManager Managers").Split(' '))
+		{
+			boot.AddComponent(manager);
+		}
+
+		boot.GetComponent<AppManager>().DevUrl = server;
+		boot.GetComponent<DataManager>().XmlUrl = new string[] { "assets/tutorial.xml", "assets/cards.xml" };
+
+		AudioManager audio = boot.GetComponent<AudioManager>();
+		audio.musicSource = boot.AddComponent<AudioSource>();
+		audio.musicSource2 = boot.AddComponent<AudioSource>();
+		audio.soundfxSource = boot.AddComponent<AudioSource>();
+		audio.BGMusic = "base_theme";
+		audio.BGCombat = "combat_theme";
+		audio.BGBoss = "boss_theme";
+		audio.BGVictory = "victory";
+		audio.BGDefeat = "defeat";
+
+		AuthenticationManager auth = boot.GetComponent<AuthenticationManager>();
+		auth.confPopup = Blank<ConfirmPopup>("LinkProfilePopup", boot);
+		auth.nameLabel = Blank<tk2dTextMesh>("NameLabel", auth.confPopup.gameObject);
+		auth.trophyLabel = Blank<tk2dTextMesh>("TrophyLabel", auth.confPopup.gameObject);
+		auth.starsLabel = Blank<tk2dTextMesh>("StarsLabel", auth.confPopup.gameObject);
+
+		ScreenManager screens = boot.GetComponent<ScreenManager>();
+		screens.LoadingBG = Named("LoadingBG", boot).transform;
+		screens.ShadowBG = Blank<tk2dSlicedSprite>("ShadowBG", boot);
+		screens.FadeToBlackBG = Blank<tk2dSlicedSprite>("FadeToBlackBG", boot);
+		screens.DefaultInfoPopup = Blank<ConfirmPopup>("InfoPopup", boot);
+		screens.DialogPopup = Blank<DialogPopup>("DialogPopup", boot);
+		screens.Tooltip = Blank<TooltipPopup>("Tooltip", boot);
+		screens.ConfirmPopup = Blank<ConfirmPopup>("ConfirmPopup", boot);
+		screens.SpeedUpPopup = Blank<SpeedUpPopup>("SpeedUpPopup", boot);
+		screens.transition = Blank<Animation>("Transition", boot);
+		screens.transitionFade = Blank<FadeChildren>("TransitionFade", boot);
+		screens.NotifyTemplate = Blank<NotificationDisplay>("Notification", boot);
+
+		TutorialManager tutorial = boot.GetComponent<TutorialManager>();
+		tutorial.MessagePopup = Blank<TutorialMessage>("TutorialMessage", boot);
+		tutorial.DragPrompt = Blank<TutorialDragPrompt>("DragPrompt", boot);
+		tutorial.ArrowPrompt = Blank<TutorialArrowPrompt>("ArrowPrompt", boot);
+
+		boot.SetActive(true);
+
+		GameObject kong = Named("Kongregate", null);
+		kong.SetActive(false);
+		kong.AddComponent<Immortal>();
+		kong.AddComponent<KongGameObject>().managers = boot.GetComponent<Managers>();
+		kong.SetActive(true);
+
+		Stopwatch clock = Stopwatch.StartNew();
+		while (seconds <= 0 || clock.Elapsed.TotalSeconds < seconds)
+		{
+			EngineHost.Frame(1 / 30f);
+			Thread.Sleep(33);
+		}
+		return 0;
+	}
+
+	static GameObject Named(string name, GameObject parent)
+	{
+		GameObject g = new GameObject();
+		g.name = name;
+		if (parent != null) g.transform.parent = parent.transform;
+		return g;
+	}
+
+	// A blank stand-in for an object the boot scene wires in; popups start hidden.
+	static T Blank<T>(string name, GameObject parent) where T : Component
+	{
+		GameObject g = Named(name, parent);
+		T c = g.AddComponent<T>();
+		if (c is Popup) g.SetActive(false);
+		return c;
+	}
+}

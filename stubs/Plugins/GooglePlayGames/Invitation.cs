@@ -1,0 +1,8 @@
+// Stand-in for the Google Play Games plug-in's multiplayer Invitation: only named by the
+// first commit's InvitationReceivedDelegate; nothing reads it.
+namespace GooglePlayGames.BasicApi.Multiplayer
+{
+	public class Invitation
+	{
+	}
+}
