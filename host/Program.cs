@@ -3,8 +3,8 @@
 // object, the camera, blank placeholders for the screen overlays and popups), points
 // AppManager.DevUrl at the server given by --server, and runs frames until stopped (or --seconds N).
 using System;
-using System.Diagnostics;
 using System.Globalization;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
@@ -69,6 +69,7 @@ public static class Program
 		tutorial.DragPrompt = Blank<TutorialDragPrompt>("DragPrompt", boot);
 		tutorial.ArrowPrompt = Blank<TutorialArrowPrompt>("ArrowPrompt", boot);
 
+		Messenger.AddListener("MANAGERS_BECAME_READY", () => Debug.Log("MANAGERS_BECAME_READY"));
 		boot.SetActive(true);
 
 		GameObject kong = Named("Kongregate", null);
@@ -77,8 +78,8 @@ public static class Program
 		kong.AddComponent<KongGameObject>().managers = boot.GetComponent<Managers>();
 		kong.SetActive(true);
 
-		Stopwatch clock = Stopwatch.StartNew();
-		while (seconds <= 0 || clock.Elapsed.TotalSeconds < seconds)
+		DateTime start = DateTime.UtcNow;
+		while (seconds <= 0 || (DateTime.UtcNow - start).TotalSeconds < seconds)
 		{
 			EngineHost.Frame(1 / 30f);
 			Thread.Sleep(33);
@@ -94,12 +95,26 @@ public static class Program
 		return g;
 	}
 
-	// A blank stand-in for an object the boot scene wires in; popups start hidden.
+	// A blank stand-in for an object the boot scene wires in, with blank parts in its own fields
+	// (as its prefab would have); popups start hidden.
 	static T Blank<T>(string name, GameObject parent) where T : Component
 	{
+		return (T)Blank(typeof(T), name, parent, 2);
+	}
+
+	static Component Blank(Type type, string name, GameObject parent, int depth)
+	{
 		GameObject g = Named(name, parent);
-		T c = g.AddComponent<T>();
+		if (type == typeof(Transform)) return g.transform;
+		Component c = g.AddComponent(type.Name);
 		if (c is Popup) g.SetActive(false);
+		foreach (FieldInfo f in depth > 0 ? type.GetFields(BindingFlags.Public | BindingFlags.Instance) : new FieldInfo[0])
+		{
+			if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && (Component)f.GetValue(c) == null)
+				f.SetValue(c, Blank(f.FieldType, f.Name, g, depth - 1));
+			else if (f.FieldType == typeof(GameObject) && (GameObject)f.GetValue(c) == null)
+				f.SetValue(c, Named(f.Name, g));
+		}
 		return c;
 	}
 }

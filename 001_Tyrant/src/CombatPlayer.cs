@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Drives the battle scene from the server's battle data. Each reply's turns that have not been
-/// played yet are played on the field in order: the mover's units count their delay down, the
-/// card played drops into its slot, then the attacks land. Then the hand is filled from the
+/// played yet are played on the field in order: the card played drops into its slot, the mover's
+/// units count their delay down, then the attacks land. Then the hand is filled from the
 /// reply, or, once the battle is over, the outcome popup opens.
 /// </summary>
 public class CombatPlayer : MonoBehaviour
@@ -104,8 +104,8 @@ public class CombatPlayer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The unit this one fires at: the front-most living enemy in its lane (field order % 4), else
-	/// the front-most living enemy anywhere, else null.
+	/// The unit this one fires at: the living enemy in the same field slot, across the lane. With
+	/// none there it fires at the enemy commander, which is no unit, and this returns null.
 	/// </summary>
 	public CombatEntity getTarget(CombatEntity entity)
 	{
@@ -113,21 +113,8 @@ public class CombatPlayer : MonoBehaviour
 		{
 			return null;
 		}
-
 		PlayerInfoPanel enemies = entity.isPlayerOwned() ? EnemyPanel : PlayerPanel;
-		CombatEntity first = null;
-		foreach (CombatEntity other in enemies.getEntities())
-		{
-			if (other.fieldOrder % 4 == entity.fieldOrder % 4)
-			{
-				return other;
-			}
-			if (first == null)
-			{
-				first = other;
-			}
-		}
-		return first;
+		return enemies.getEntityByIndex(entity.fieldOrder);
 	}
 
 	protected PlayerInfoPanel panelOf(CombatEntity entity)
@@ -276,8 +263,9 @@ public class CombatPlayer : MonoBehaviour
 					}
 					_lastTurn = turn.Turn;
 
-					beginTurn(turn);
-					if (turn.CardUID > 0 && deploy(turn) != null && !instant)
+					CombatEntity deployed = turn.CardUID > 0 ? deploy(turn) : null;
+					countDown(turn);
+					if (deployed != null && !instant)
 					{
 						yield return new WaitForSeconds(DeployTime);
 					}
@@ -345,8 +333,9 @@ public class CombatPlayer : MonoBehaviour
 		}
 	}
 
-	// At the start of a turn the mover's units count their deploy delay down and re-aim.
-	protected void beginTurn(ServiceCombatTurnData turn)
+	// In its turn each of the mover's units, the one just played too, counts its deploy delay down
+	// and re-aims.
+	protected void countDown(ServiceCombatTurnData turn)
 	{
 		foreach (CombatEntity entity in new List<CombatEntity>(_units.Values))
 		{

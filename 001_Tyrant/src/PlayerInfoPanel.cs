@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class PlayerInfoPanel : MonoBehaviour
 {
-	protected SortedDictionary<int, CombatEntity> entities = new SortedDictionary<int, CombatEntity>();
+	protected Dictionary<int, CombatEntity> entities = new Dictionary<int, CombatEntity>();
 
 	public CombatEntity getEntityByIndex(int fieldOrder)
 	{
@@ -30,22 +30,6 @@ public class PlayerInfoPanel : MonoBehaviour
 		{
 			entities.Remove(entity.fieldOrder);
 		}
-	}
-
-	/// <summary>
-	/// The living units, front row first (lowest field order first).
-	/// </summary>
-	public List<CombatEntity> getEntities()
-	{
-		List<CombatEntity> list = new List<CombatEntity>();
-		foreach (CombatEntity entity in entities.Values)
-		{
-			if (!entity.isDead)
-			{
-				list.Add(entity);
-			}
-		}
-		return list;
 	}
 
 	public void clear()

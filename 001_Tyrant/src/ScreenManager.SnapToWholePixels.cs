@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tyrant.Utils;
 
 public partial class ScreenManager
 {

@@ -4,7 +4,7 @@ using Tyrant.Utils;
 /// <summary>
 /// A battle's state (battle_data). Cards holds every card known to the player, keyed by its UID
 /// as text; Hand lists the UIDs the player may play. Outcome is 0 while the battle runs, 1 for a
-/// victory and 2 for a defeat.
+/// victory and 2 for a defeat. Turns lists the turns played, in order.
 /// </summary>
 public class ServiceCombatData : ServiceData
 {
@@ -16,6 +16,7 @@ public class ServiceCombatData : ServiceData
 	public int Outcome { get; set; }
 	public Dictionary<string, ServiceCombatCardMapData> Cards { get; set; }
 	public List<int> Hand { get; set; }
+	public List<ServiceCombatTurnData> Turns { get; set; }
 	public ServiceRewardData Rewards { get; set; }
 	public ServiceBattleMessage Message { get; set; }
 	public List<ServiceCardLevelUpData> CardLevelUpData { get; set; }
@@ -24,6 +25,7 @@ public class ServiceCombatData : ServiceData
 	{
 		Cards = new Dictionary<string, ServiceCombatCardMapData>();
 		Hand = new List<int>();
+		Turns = new List<ServiceCombatTurnData>();
 		CardLevelUpData = new List<ServiceCardLevelUpData>();
 	}
 
@@ -56,6 +58,7 @@ public class ServiceCombatData : ServiceData
 			}
 		}
 		Hand = JSONUtils.ToJSONIntList(json, "hand");
+		Turns = JSONUtils.ToJSONList<ServiceCombatTurnData>(json, "turns") ?? new List<ServiceCombatTurnData>();
 		Rewards = json != null && json.GetField("rewards") != null ? new ServiceRewardData(json.GetField("rewards")) : null;
 		Message = json != null && json.GetField("battle_message") != null ? new ServiceBattleMessage(json.GetField("battle_message")) : null;
 	}

@@ -21,16 +21,13 @@ public class Api
 		{
 			u = NewUser(r);
 		}
-		else if (u == null)
+		else if (u == null && message != "logEvent" && message != "getVersionNumber")
 		{
 			err = "Your account was not found. Please restart the game.";
 		}
-		if (u != null)
-		{
-			Tick(u);
-			err = Run(message, u, f, r);
-			Tick(u);
-		}
+		if (u != null) Tick(u);
+		if (err == null) err = Run(message, u, f, r);
+		if (u != null) Tick(u);
 		r["result"] = err == null;
 		r["message"] = err ?? string.Empty;
 		r["version"] = J.S(GameData.Game, "version");
@@ -60,7 +57,7 @@ public class Api
 	string Run(string message, User u, Dictionary<string, string> f, JsonObject r)
 	{
 		long now = GameData.Now;
-		JsonNode d = u.Data, t = u.Tasks, c = GameData.Config;
+		JsonNode d = u == null ? null : u.Data, t = u == null ? null : u.Tasks, c = GameData.Config;
 		switch (message)
 		{
 			case "getUserAccount":
@@ -84,7 +81,7 @@ public class Api
 				d["device_token"] = f.GetValueOrDefault("device_token", string.Empty);
 				return null;
 			case "logEvent":
-				u.CountUp("events_logged");
+				if (u != null) u.CountUp("events_logged");
 				return null;
 			case "getPurchaseIdentifiers":
 				JsonArray ids = new JsonArray();
@@ -98,7 +95,9 @@ public class Api
 				// No payment service is reachable from here, so no receipt can be confirmed.
 				return "The purchase could not be verified.";
 			case "setUserFlag":
-				d[f.GetValueOrDefault("flag", "flag")] = Int(f, "value");
+				string flag = f.GetValueOrDefault("flag", string.Empty);
+				if (flag != "sound_setting" && flag != "music_setting" && flag != "tutorial_setting") return "Unknown setting.";
+				d[flag] = Int(f, "value");
 				return null;
 			case "setCurrency":
 				if (f.ContainsKey("tokens")) d["war_bonds"] = Int(f, "tokens");
@@ -255,15 +254,20 @@ public class Api
 	{
 		JsonObject a = GameData.Get("achievements", "achievement_id", id);
 		if (a == null) return "That achievement does not exist.";
-		JsonArray claimed = J.Arr(u.State, "claimed");
-		foreach (JsonNode n in claimed)
-		{
-			if ((int)n == id) return "That achievement was already completed.";
-		}
+		if (Listed(u, "claimed", id)) return "That achievement was already completed.";
 		if (u.Count(J.S(a, "stat")) < J.I(a, "max_progress")) return "That achievement is not complete yet.";
-		claimed.Add(id);
+		J.Arr(u.State, "claimed").Add(id);
 		J.Add(u.Data, "gold", J.I(a, "reward_gold"));
 		return null;
+	}
+
+	static bool Listed(User u, string list, int id)
+	{
+		foreach (JsonNode n in J.Arr(u.State, list))
+		{
+			if ((int)n == id) return true;
+		}
+		return false;
 	}
 
 	string StartUpgrade(User u, int id, long now)
@@ -483,7 +487,7 @@ public class Api
 		JsonArray rivals = new JsonArray();
 		foreach (JsonNode rival in GameData.Game["rivals"].AsArray())
 		{
-			rivals.Add(new JsonObject { ["user_id"] = J.S(rival, "user_id"), ["name"] = J.S(rival, "name"), ["trophy_rating"] = J.I(rival, "trophy_rating") });
+			rivals.Add(new JsonObject { ["user_id"] = J.S(rival, "user_id"), ["name"] = J.S(rival, "name"), ["level"] = J.I(rival, "level"), ["trophy_rating"] = J.I(rival, "trophy_rating") });
 		}
 		r["hunting_targets"] = rivals;
 		r["battle_reports"] = new JsonArray();
@@ -523,21 +527,29 @@ public class Api
 			if (!Unlocked(u, ca)) continue;
 			JsonObject copy = (JsonObject)ca.DeepClone();
 			copy.Remove("enemy");
-			copy["progress"] = J.I(u.State["campaign_progress"], J.S(ca, "campaign_id"));
+			copy["max_progress"] = J.I(ca, "max_progress", 1);
+			copy["progress"] = Math.Min(J.I(u.State["campaign_progress"], J.S(ca, "campaign_id")), J.I(ca, "max_progress", 1));
 			campaigns.Add(copy);
 		}
 		r["current_campaigns"] = campaigns;
-		JsonArray achievements = new JsonArray();
+		// Open achievements, and the ones completed since the last reply.
+		JsonArray achievements = new JsonArray(), completed = new JsonArray();
 		foreach (JsonNode a in GameData.Game["achievements"].AsArray())
 		{
+			int id = J.I(a, "achievement_id");
+			if (Listed(u, "claimed", id)) continue;
 			JsonObject copy = (JsonObject)a.DeepClone();
 			copy["progress"] = Math.Min(u.Count(J.S(a, "stat")), J.I(a, "max_progress"));
-			copy["completed"] = J.Arr(u.State, "claimed").ToJsonString().Contains(J.S(a, "achievement_id"));
 			achievements.Add(copy);
+			if (J.I(copy, "progress") < J.I(a, "max_progress") || Listed(u, "announced", id)) continue;
+			J.Arr(u.State, "announced").Add(id);
+			completed.Add(copy.DeepClone());
 		}
 		r["user_achievements"] = achievements;
+		r["completed_achievements"] = completed;
 		int factionId = J.I(d, "faction_id");
 		JsonObject faction = GameData.Get("factions", "id", factionId);
+		if (faction != null) r["faction"] = new JsonObject { ["id"] = factionId, ["name"] = J.S(faction, "name") };
 		r["faction_info"] = new JsonObject { ["faction_id"] = factionId, ["num_members"] = J.I(faction, "members") + (faction == null ? 0 : 1), ["total_rating"] = J.I(faction, "rating") + (faction == null ? 0 : J.I(d, "trophy_rating")) };
 		r["common_fields"] = new JsonObject { ["player_level"] = level, ["gold"] = J.I(d, "gold"), ["war_bonds"] = J.I(d, "war_bonds"), ["faction_id"] = factionId };
 	}

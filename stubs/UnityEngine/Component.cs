@@ -43,5 +43,11 @@ namespace UnityEngine
 		{
 			return go.GetComponentsInChildren<T>(false);
 		}
+
+		// Used by the game's LocalTimer: the named method without an argument, on every component of the object.
+		public void SendMessage(string methodName)
+		{
+			go.SendMessage(methodName, null, false);
+		}
 	}
 }

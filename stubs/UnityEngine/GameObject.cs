@@ -140,10 +140,15 @@ namespace UnityEngine
 		// component; inactive objects get no messages.
 		public void SendMessage(string methodName, object value)
 		{
+			SendMessage(methodName, value, true);
+		}
+
+		internal void SendMessage(string methodName, object value, bool hasValue)
+		{
 			if (!activeInHierarchy) return;
 			bool received = false;
 			foreach (Component c in components.ToArray())
-				if (!c.destroyed && Messages.Send(c, methodName, value, true)) received = true;
+				if (!c.destroyed && Messages.Send(c, methodName, value, hasValue)) received = true;
 			if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
