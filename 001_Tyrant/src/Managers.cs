@@ -172,6 +172,7 @@ public class Managers : MonoBehaviour
 
 		_starting = false;
 		IsReady = true;
+		Debug.Log(EngineEvents.MANAGERS_BECAME_READY);
 		Messenger.Broadcast(EngineEvents.MANAGERS_BECAME_READY);
 	}
 

@@ -237,6 +237,7 @@ public class Service : IGameService
 	/// </summary>
 	private IEnumerator Post<T>(string message, Hashtable args, Func<JSONObject, T> reply, Action<T> callback)
 	{
+		Debug.Log("Service: " + message);
 		WWW www = _server.CallAPI(message, args, true);
 		yield return www;
 

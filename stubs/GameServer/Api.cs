@@ -375,7 +375,6 @@ public class Api
 		J.Add(u.Data, "gold", J.I(item, "gold"));
 		if (made.Count > 0) r["new_units"] = made;
 		r["max_stamina"] = J.I(u.Data, "max_stamina");
-		r["max_energy"] = J.I(u.Data, "max_stamina");
 		AddStore(r, now);
 		return null;
 	}

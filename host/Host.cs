@@ -8,7 +8,7 @@ using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
-public static class Program
+public static class Host
 {
 	public static int Main(string[] args)
 	{
@@ -20,6 +20,21 @@ public static class Program
 			if (args[i] == "--seconds") seconds = double.Parse(args[i + 1], CultureInfo.InvariantCulture);
 		}
 
+		Boot(server);
+		DateTime start = DateTime.UtcNow;
+		while (seconds <= 0 || (DateTime.UtcNow - start).TotalSeconds < seconds)
+		{
+			EngineHost.Frame(1 / 30f);
+			Thread.Sleep(33);
+		}
+		return 0;
+	}
+
+	/// <summary>
+	/// Builds the boot scene's objects against the given server and returns the Managers object.
+	/// </summary>
+	public static GameObject Boot(string server)
+	{
 		// The managers object is filled while inactive, so every Awake sees its inspector values.
 		GameObject boot = Named("Managers", null);
 		boot.SetActive(false);
@@ -69,7 +84,6 @@ public static class Program
 		tutorial.DragPrompt = Blank<TutorialDragPrompt>("DragPrompt", boot);
 		tutorial.ArrowPrompt = Blank<TutorialArrowPrompt>("ArrowPrompt", boot);
 
-		Messenger.AddListener("MANAGERS_BECAME_READY", () => Debug.Log("MANAGERS_BECAME_READY"));
 		boot.SetActive(true);
 
 		GameObject kong = Named("Kongregate", null);
@@ -77,17 +91,10 @@ public static class Program
 		kong.AddComponent<Immortal>();
 		kong.AddComponent<KongGameObject>().managers = boot.GetComponent<Managers>();
 		kong.SetActive(true);
-
-		DateTime start = DateTime.UtcNow;
-		while (seconds <= 0 || (DateTime.UtcNow - start).TotalSeconds < seconds)
-		{
-			EngineHost.Frame(1 / 30f);
-			Thread.Sleep(33);
-		}
-		return 0;
+		return boot;
 	}
 
-	static GameObject Named(string name, GameObject parent)
+	public static GameObject Named(string name, GameObject parent)
 	{
 		GameObject g = new GameObject();
 		g.name = name;
@@ -97,7 +104,7 @@ public static class Program
 
 	// A blank stand-in for an object the boot scene wires in, with blank parts in its own fields
 	// (as its prefab would have); popups start hidden.
-	static T Blank<T>(string name, GameObject parent) where T : Component
+	public static T Blank<T>(string name, GameObject parent) where T : Component
 	{
 		return (T)Blank(typeof(T), name, parent, 2);
 	}

@@ -6,8 +6,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading;
 
-public static class Program
+public static class GameServer
 {
 	public static int Main(string[] args)
 	{
@@ -17,6 +18,17 @@ public static class Program
 			if (args[i] == "--port") port = int.Parse(args[i + 1]);
 		}
 
+		Start(port);
+		Console.WriteLine("game server stand-in listening on http://127.0.0.1:" + port + "/");
+		Thread.Sleep(Timeout.Infinite);
+		return 0;
+	}
+
+	/// <summary>
+	/// Loads the data folder and answers requests on 127.0.0.1:port on a background thread.
+	/// </summary>
+	public static HttpListener Start(int port)
+	{
 		string dataDir = Path.Combine(AppContext.BaseDirectory, "data");
 		GameData.Load(dataDir);
 		Api api = new Api();
@@ -24,21 +36,25 @@ public static class Program
 		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		listener.Start();
-		Console.WriteLine("game server stand-in listening on http://127.0.0.1:" + port + "/");
-
-		while (true)
+		Thread thread = new Thread(() =>
 		{
-			HttpListenerContext ctx = listener.GetContext();
-			try
+			while (listener.IsListening)
 			{
-				Serve(ctx, api, dataDir);
+				HttpListenerContext ctx = listener.GetContext();
+				try
+				{
+					lock (api) Serve(ctx, api, dataDir);
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("error: " + e);
+					Send(ctx.Response, 500, "text/plain", e.Message);
+				}
 			}
-			catch (Exception e)
-			{
-				Console.WriteLine("error: " + e);
-				Send(ctx.Response, 500, "text/plain", e.Message);
-			}
-		}
+		});
+		thread.IsBackground = true;
+		thread.Start();
+		return listener;
 	}
 
 	static void Serve(HttpListenerContext ctx, Api api, string dataDir)

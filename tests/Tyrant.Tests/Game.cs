@@ -1,0 +1,72 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The tests' start: the server stand-in in this process, and the game booted once as the host boots it.
+/// </summary>
+public static class Game
+{
+	private static string _serverUrl;
+	private static GameObject _boot;
+
+	public static string ServerUrl
+	{
+		get
+		{
+			if (_serverUrl == null)
+			{
+				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+				GameServer.Start(port);
+				_serverUrl = "http://127.0.0.1:" + port + "/";
+			}
+			return _serverUrl;
+		}
+	}
+
+	/// <summary>
+	/// Boots the game once and runs frames until it stands ready on the Base screen.
+	/// </summary>
+	public static GameObject Ready()
+	{
+		if (_boot == null)
+			_boot = Host.Boot(ServerUrl);
+		Until(() => Managers.IsReady && Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		return _boot;
+	}
+
+	/// <summary>
+	/// Runs frames of 1/30 s until the condition holds; fails after the given wall-clock seconds.
+	/// </summary>
+	public static void Until(Func<bool> condition, double seconds = 30)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!condition())
+		{
+			Assert.True(clock.Elapsed.TotalSeconds < seconds, "condition not reached in " + seconds + " s");
+			EngineHost.Frame(1 / 30f);
+			Thread.Sleep(1);
+		}
+	}
+
+	/// <summary>
+	/// Runs the given number of frames of 1/30 s.
+	/// </summary>
+	public static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			EngineHost.Frame(1 / 30f);
+			Thread.Sleep(1);
+		}
+	}
+}
