@@ -34,13 +34,23 @@ public static class Game
 	}
 
 	/// <summary>
-	/// Boots the game once and runs frames until it stands ready on the Base screen.
+	/// Boots the game once and runs frames until it stands ready on the Base screen with no popup open;
+	/// a test that left another screen is taken back to Base.
 	/// </summary>
 	public static GameObject Ready()
 	{
 		if (_boot == null)
 			_boot = Host.Boot(ServerUrl);
-		Until(() => Managers.IsReady && Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		Until(() => Managers.IsReady);
+		while (Managers.ScreenMgr.IsPopupOpen)
+		{
+			Managers.ScreenMgr.CloseActivePopup();
+			Frames(1);
+		}
+		if (Managers.ScreenMgr.CurrentScreen != TScreen.Base)
+			Managers.ScreenMgr.NavigateTo(TScreen.Base, true);
+		Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		Frames(2);
 		return _boot;
 	}
 
