@@ -87,9 +87,9 @@ public class StoreController : MonoBehaviour {
 
     protected void OnSuccessPack(BuyResponse response)
     {
-        List<Card> pack = Managers.Card.BuildFromCardData(response.NewCards, true);
-        string image = _lastPromoItem.Picture;
-        Managers.ScreenMgr.Say("Purchase did not return any cards.");
+        // new units show in the new-unit popup (NEW_UNITS_RECEIVED)
+        if (response.NewCards == null || response.NewCards.Count == 0)
+            Managers.ScreenMgr.Say("Purchase did not return any cards.");
     	
     	// refresh the data in the store
     	if(response.StoreItems != null) {
