@@ -77,7 +77,9 @@ public static class Host
 		screens.SpeedUpPopup = Blank<SpeedUpPopup>("SpeedUpPopup", boot);
 		screens.transition = Blank<Animation>("Transition", boot);
 		screens.transitionFade = Blank<FadeChildren>("TransitionFade", boot);
-		screens.NotifyTemplate = Blank<NotificationDisplay>("Notification", boot);
+		// A prefab, not a scene object: Notify destroys every NotificationDisplay in the scene before cloning it.
+		screens.NotifyTemplate = Blank<NotificationDisplay>("Notification", null);
+		EngineHost.RegisterResource("Prefabs/Notification", screens.NotifyTemplate);
 
 		TutorialManager tutorial = boot.GetComponent<TutorialManager>();
 		tutorial.MessagePopup = Blank<TutorialMessage>("TutorialMessage", boot);
