@@ -95,7 +95,15 @@ public static class ScreenUtil
 			return result;
 		}
 		Vector3 eye = cam.transform.position;
-		var hits = new List<RaycastHit>(Physics.RaycastAll(cam.ScreenPointToRay(screenPos), Mathf.Infinity));
+		Ray ray = cam.ScreenPointToRay(screenPos);
+		// The UI camera is orthographic: it looks along z through the UI point under the finger.
+		if (cam.GetComponent<tk2dCamera>() != null)
+		{
+			Vector3 p = ToWorldPos(screenPos);
+			eye = new Vector3(p.x, p.y, eye.z - 100000f);
+			ray = new Ray(eye, Vector3.forward);
+		}
+		var hits = new List<RaycastHit>(Physics.RaycastAll(ray, Mathf.Infinity));
 		hits.Sort((a, b) => (a.collider.transform.position - eye).sqrMagnitude.CompareTo((b.collider.transform.position - eye).sqrMagnitude));
 		foreach (RaycastHit hit in hits)
 		{

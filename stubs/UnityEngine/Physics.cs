@@ -14,7 +14,7 @@ namespace UnityEngine
 	{
 		internal Vector3 origin, direction;
 
-		internal Ray(Vector3 origin, Vector3 direction)
+		public Ray(Vector3 origin, Vector3 direction)
 		{
 			this.origin = origin;
 			this.direction = direction.normalized;
