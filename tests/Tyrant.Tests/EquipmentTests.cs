@@ -4,6 +4,13 @@ using Xunit;
 
 public class EquipmentTests
 {
+	static void Done(GameObject root)
+	{
+		while (Managers.ScreenMgr.IsPopupOpen) Managers.ScreenMgr.CloseActivePopup();
+		Object.Destroy(root);
+		Game.Frames(2);
+	}
+
 	static List<int> Listed(EquipmentPopup p)
 	{
 		p.grid.ForceUpdate();
@@ -47,7 +54,7 @@ public class EquipmentTests
 		Assert.False(p.equipmentThumbnail.gameObject.activeSelf);
 		Assert.False(p.equipButton.activeSelf || p.removeButton.activeSelf);
 
-		// Owned items the unit can carry; show-all adds the owned ones it cannot (alloy), never unowned ones.
+		// Owned items the unit can carry; show-all adds owned ones it cannot (alloy), never unowned ones.
 		Assert.Equal(new List<int> { 1 }, Listed(p));
 		p.grid.onToggleCheckBox();
 		List<int> all = Listed(p);
@@ -73,8 +80,6 @@ public class EquipmentTests
 		Game.Until(() => Managers.Deck.getCard(unit).EquipmentID == 0);
 		Game.Frames(2);
 		Assert.Equal("Equip", panel.equipmentName.text);
-		unitPopup.ClosePopup();
-		UnityEngine.Object.Destroy(root);
-		Game.Frames(2);
+		Done(root);
 	}
 }

@@ -5,7 +5,14 @@ using Xunit;
 
 public class FusionTests
 {
-	// The armory popup as its prefab holds it: thumbnails with their parts, four component slots, the recipe grid.
+	static void Done(GameObject root)
+	{
+		while (Managers.ScreenMgr.IsPopupOpen) Managers.ScreenMgr.CloseActivePopup();
+		UnityEngine.Object.Destroy(root);
+		Game.Frames(2);
+	}
+
+	// The armory popup as its prefab holds it: thumbnails with their parts, four slots, the recipe grid.
 	static FusionPopup Build(GameObject root)
 	{
 		HomeBaseController controller = Host.Blank<HomeBaseController>("Base", root);
@@ -92,13 +99,11 @@ public class FusionTests
 		Game.Frames(5);
 		Assert.Equal(tank.FusionID, Managers.Player.taskData.ForgeItem);
 
-		// Rushing with enough (the server's own count again) pays and ends the fusion.
+		// With enough (the server's count again) the rush pays and ends the fusion.
 		Managers.Store.rushForging();
 		Game.Until(() => Managers.Player.taskData.ForgeItem == 0);
 		Assert.Equal(bonds - cost, Managers.Player.WarBonds);
-		p.ClosePopup();
-		UnityEngine.Object.Destroy(root);
-		Game.Frames(2);
+		Done(root);
 	}
 
 	[Fact]
@@ -122,9 +127,6 @@ public class FusionTests
 		List<ServiceFusionData> open = Managers.Fusion.getFusionData().FindAll(f => !f.isResearched);
 		open.Sort((a, b) => b.getOrder().CompareTo(a.getOrder()));
 		Assert.Equal(Managers.Upgrade.getDefinition(open[0].UpgradeID).Name, info.titleLabel.text);
-		info.ClosePopup();
-		p.ClosePopup();
-		UnityEngine.Object.Destroy(root);
-		Game.Frames(2);
+		Done(root);
 	}
 }

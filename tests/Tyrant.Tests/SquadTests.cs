@@ -1,12 +1,18 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 public class SquadTests
 {
-	// The squad bay as its prefab holds it: slot boxes that take a dropped unit (UnitBox.onAddUnit), a reserves
-	// panel that takes one back (SquadPopup.onRemoveUnit), and the drag controller; grids at depth 500 before the camera.
+	// Closes what is left open (a reply may stack a popup) before the objects go.
+	static void Done(GameObject root)
+	{
+		while (Managers.ScreenMgr.IsPopupOpen) Managers.ScreenMgr.CloseActivePopup();
+		Object.Destroy(root);
+		Game.Frames(2);
+	}
+
+	// The squad bay as its prefab holds it: slots that take a dropped unit, reserves that take it back, the drag controller.
 	static SquadPopup Build(GameObject root)
 	{
 		HomeBaseController controller = Host.Blank<HomeBaseController>("Base", root);
@@ -18,8 +24,8 @@ public class SquadTests
 		p.reservesPanel.transform.localPosition = new Vector3(-200, -100, 0);
 		p.unitGrid.transform.localPosition = new Vector3(-200, 100, 0);
 		Drop(p.reservesPanel, p.gameObject, "onRemoveUnit").transform.localPosition = new Vector3(200, 0, 10);
-		p.reservesGrid.Template = Box(root, controller, false);
-		p.unitGrid.Template = Box(root, controller, true);
+		p.reservesGrid.Template = Box(root, false);
+		p.unitGrid.Template = Box(root, true);
 		foreach (SwipeGrid g in new SwipeGrid[] { p.unitGrid, p.reservesGrid, p.squadGrid })
 		{
 			g.SideColumns = 0;
@@ -35,17 +41,16 @@ public class SquadTests
 		return p;
 	}
 
-	static UnitBox Box(GameObject root, HomeBaseController controller, bool slot)
+	static UnitBox Box(GameObject root, bool slot)
 	{
 		UnitBox box = Host.Blank<UnitBox>(slot ? "Slot" : "Reserve", root);
-		box.baseController = controller;
 		box.thumbnail.gameObject.AddComponent<BoxCollider>().size = new Vector3(80, 80, 1);
 		if (slot) Drop(box.gameObject, box.gameObject, "onAddUnit");
 		box.gameObject.SetActive(false);
 		return box;
 	}
 
-	// A drop area beside (not above) the thumbnails, so a dragged thumbnail does not land on its own box.
+	// A drop area beside (not above) the thumbnails, so a dragged one does not land on its own box.
 	static DragTarget Drop(GameObject parent, GameObject target, string message)
 	{
 		DragTarget drop = Host.Named("Drop", parent).AddComponent<DragTarget>();
@@ -60,12 +65,12 @@ public class SquadTests
 		List<T> cells = new List<T>();
 		foreach (T c in grid.GetComponentsInChildren<T>())
 		{
-			if (c.gameObject.activeSelf && c.transform.parent == grid.transform) cells.Add(c);
+			if (c.gameObject.activeSelf) cells.Add(c);
 		}
 		return cells;
 	}
 
-	// Where the UI camera (960 x 640 pixels from its position) shows a world point.
+	// Where the UI camera (960 x 640 pixels from its position) shows it.
 	static Vector2 Screen(Component c)
 	{
 		Vector3 cam = Camera.main.transform.position;
@@ -165,9 +170,7 @@ public class SquadTests
 		Assert.Equal(last.DeckID, PlayerPrefs.GetInt(DeckManager.ACTIVE_DECK_KEY));
 		Assert.Equal(last.Name, p.titleLabel.text);
 		Managers.Deck.SetActiveDeck(before);
-		p.ClosePopup();
-		UnityEngine.Object.Destroy(root);
-		Game.Frames(2);
+		Done(root);
 	}
 
 	[Fact]
@@ -198,15 +201,12 @@ public class SquadTests
 		Assert.True(p.rushWidget.activeSelf);
 		Assert.Equal("" + Managers.Store.getSpeedUpCost(400), p.rushCostLabel.text);
 
-		// The server holds no repair for it: the rush is refused and the squad is shown as the server has it.
+		// The server holds no repair: the rush is refused and the squad shown as the server has it.
 		p.onRushTapped();
 		Game.Until(() => !p.rushWidget.activeSelf);
 		Assert.Equal("That squad is not being repaired.", Managers.ScreenMgr.DialogPopup.messageLabel.text);
 		Assert.True(p.squadButton.gameObject.activeSelf);
 		Assert.Equal(0, Managers.Deck.GetDeckByID(deck).RepairEndTime);
-		Managers.ScreenMgr.DialogPopup.ClosePopup();
-		p.ClosePopup();
-		UnityEngine.Object.Destroy(root);
-		Game.Frames(2);
+		Done(root);
 	}
 }

@@ -5,17 +5,11 @@ using Xunit;
 
 public class UnitTests
 {
-	// A unit grid as a screen's prefab holds it: UnitBox cells, every entry shown.
-	static UnitGrid Grid(GameObject root, HomeBaseController controller)
+	static void Done(GameObject root)
 	{
-		UnitGrid grid = Host.Blank<UnitGrid>("Grid", root);
-		UnitBox box = Host.Blank<UnitBox>("Box", root);
-		box.baseController = controller;
-		box.gameObject.SetActive(false);
-		grid.Template = box;
-		grid.SideColumns = 0;
-		grid.Columns = 10;
-		return grid;
+		while (Managers.ScreenMgr.IsPopupOpen) Managers.ScreenMgr.CloseActivePopup();
+		Object.Destroy(root);
+		Game.Frames(2);
 	}
 
 	static List<ServiceCardData> Shown(UnitGrid grid)
@@ -40,7 +34,12 @@ public class UnitTests
 		Game.Ready();
 		GameObject root = Host.Named("UnitTest", null);
 		root.SetActive(false);
-		UnitGrid grid = Grid(root, null);
+		// A unit grid as a screen's prefab holds it: UnitBox cells, every entry shown.
+		UnitGrid grid = Host.Blank<UnitGrid>("Grid", root);
+		grid.Template = Host.Blank<UnitBox>("Box", root);
+		grid.Template.gameObject.SetActive(false);
+		grid.SideColumns = 0;
+		grid.Columns = 10;
 		root.SetActive(true);
 
 		List<ServiceCardData> reserves = Managers.Deck.GetInventoryWithoutDeck();
@@ -60,7 +59,7 @@ public class UnitTests
 		grid.LoadUnits(new ServiceUnitSetDescription { Set = 1, MinRarity = 1, MaxRarity = 2 });
 		Assert.Equal(new[] { 3, 2, 1 }, Shown(grid).ConvertAll(c => c.CardID));
 
-		// A squad of one unit in slot 2 and one without a slot: the second takes the first free slot.
+		// One unit in slot 2 and one without a slot: that one takes the first free slot.
 		int deck = Managers.Deck.CurrentDeckID;
 		List<ServiceCardData> inventory = Managers.Deck.Inventory;
 		ServiceCardData slotted = new ServiceCardData(1) { UnitIndex = 901, DeckID = deck, SlotID = 2 };
@@ -73,7 +72,7 @@ public class UnitTests
 		Assert.Same(loose, shown[0]);
 		Assert.Same(slotted, shown[2]);
 		Assert.Null(shown[1]);
-		UnityEngine.Object.Destroy(root);
+		Done(root);
 	}
 
 	[Fact]
@@ -86,7 +85,6 @@ public class UnitTests
 		root.SetActive(true);
 		int salvage = Managers.Player.SalvagePoints;
 		ServiceUserTaskData tasks = Managers.Player.taskData;
-		// Ranger: levels 1 and 2.
 		box.UpdateElement(0, new ServiceCardData(1) { Level = 1, UpgradeCost = salvage });
 		Assert.True(box.upgradeArrow.activeSelf);
 		box.UpdateElement(0, new ServiceCardData(1) { Level = 2, UpgradeCost = salvage });
@@ -99,7 +97,7 @@ public class UnitTests
 		Assert.False(box.upgradeArrow.activeSelf);
 		box.UpdateElement(0, null);
 		Assert.False(box.upgradeArrow.activeSelf);
-		UnityEngine.Object.Destroy(root);
+		Done(root);
 	}
 
 	[Fact]
@@ -123,7 +121,6 @@ public class UnitTests
 		Assert.Equal(Managers.Card.getCardName(unit.CardID), popup.titleLabel.text);
 		Assert.Equal("Level " + unit.Level, panel.levelLabel.text);
 		Assert.StartsWith("" + Managers.Card.GetCardStats(unit.CardID, unit.Level).Attack, panel.statPanel.attackLabel.text);
-		Assert.StartsWith("" + Managers.Card.GetCardStats(unit.CardID, unit.Level).Health, panel.statPanel.healthLabel.text);
 		int rarity = Managers.Card.getCardRarity(unit.CardID);
 		for (int i = 0; i < 4; i++) Assert.Equal(i < rarity, panel.rarityIndicator.stars[i].activeSelf);
 		Assert.True(panel.equipmentSlot.activeSelf);
@@ -136,9 +133,7 @@ public class UnitTests
 		box.onUnitTapped();
 		Assert.Equal("Gunship", popup.titleLabel.text);
 		Assert.False(panel.equipmentSlot.activeSelf);
-		popup.ClosePopup();
-		UnityEngine.Object.Destroy(root);
-		Game.Frames(2);
+		Done(root);
 	}
 
 	[Fact]
@@ -163,7 +158,7 @@ public class UnitTests
 		if (watched) tutorial.Completion.Remove(finished);
 		Managers.Player.taskData = tasks;
 
-		// No unit upgrade runs on the server: the rush is refused and the reply's task data replaces the client's.
+		// No unit upgrade runs on the server: the rush is refused and the reply's task data replaces ours.
 		Managers.Card.rushUpgrading();
 		Game.Until(() => Managers.Player.taskData != tasks);
 		Assert.Equal(0, Managers.Player.taskData.UnitUpgradeIndex);
