@@ -42,16 +42,38 @@ public static class Game
 		if (_boot == null)
 			_boot = Host.Boot(ServerUrl);
 		Until(() => Managers.IsReady);
-		while (Managers.ScreenMgr.IsPopupOpen)
-		{
-			Managers.ScreenMgr.CloseActivePopup();
-			Frames(1);
-		}
+		// The shared game runs with the tutorial off; a tutorial test turns it on and restores it.
+		if (Managers.Player.TutorialSetting >= 0)
+			Managers.Player.TutorialSetting = -1;
+		ClosePopups();
 		if (Managers.ScreenMgr.CurrentScreen != TScreen.Base)
 			Managers.ScreenMgr.NavigateTo(TScreen.Base, true);
 		Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
 		Frames(2);
+		ClosePopups();
 		return _boot;
+	}
+
+	// Closes what is open, each after its shadow has faded in, and lets the shadow's fade out end.
+	// A shadow left by a popup closed in the frame it opened is faded out too.
+	private static void ClosePopups()
+	{
+		if (!Managers.ScreenMgr.IsPopupOpen)
+		{
+			if (Managers.ScreenMgr.ShadowBG.gameObject.activeSelf)
+			{
+				Frames(10);
+				Managers.ScreenMgr.HideShadow();
+				Frames(30);
+			}
+			return;
+		}
+		while (Managers.ScreenMgr.IsPopupOpen)
+		{
+			Frames(10);
+			Managers.ScreenMgr.CloseActivePopup();
+		}
+		Frames(30);
 	}
 
 	/// <summary>
