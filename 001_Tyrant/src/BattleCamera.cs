@@ -44,9 +44,7 @@ public class BattleCamera : MonoBehaviour
             // Overwrites localPosition with the random offset, so any local offset the object had
             // before the shake is lost.
             transform.localPosition = new Vector3(UnityEngine.Random.Range(-shakeAmount, shakeAmount), UnityEngine.Random.Range(-shakeAmount, shakeAmount), 0);
-            // The decay is amount/duration^2 per second, so the shake lasts duration^2 seconds.
-            // For example, shake(25, 1) lasts 1 s, but shake(25, 2) lasts 4 s.
-            shakeAmount -= shakeTotal / duration * Time.deltaTime;
+            shakeAmount -= shakeTotal * Time.deltaTime;
             if(shakeAmount <= 0f)
             {
                 shaking = false;

@@ -82,6 +82,13 @@ public class Api
 				return null;
 			case "logEvent":
 				if (u != null) u.CountUp("events_logged");
+				// The analytics store is not here: the event and its properties go to the log.
+				string logged = "event logged:";
+				foreach (KeyValuePair<string, string> p in f)
+				{
+					if (p.Key != "password" && p.Key != "kong_vars") logged += " " + p.Key + "=" + p.Value;
+				}
+				Console.WriteLine(logged);
 				return null;
 			case "getPurchaseIdentifiers":
 				JsonArray ids = new JsonArray();

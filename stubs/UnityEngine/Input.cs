@@ -1,22 +1,36 @@
 // Stand-in for Unity's Input, Touch and TouchScreenKeyboard (the engine is not here): there is no
-// mouse and no touch screen; touch input reaches the game through the FingerGestures stand-in.
+// mouse and no touch screen; touch input reaches the game through the FingerGestures stand-in, and
+// the primary pointer that Input reports is held and moved by one stand-in-only call.
 namespace UnityEngine
 {
 	public static class Input
 	{
+		private static bool _held;
+		private static int _downFrame = -1;
+		private static Vector3 _position;
+
+		// Stand-in only: holds (or releases) the primary pointer at a screen position, as a mouse
+		// button or one finger would; the press counts as "down" in the next frame.
+		public static void SetPointer(bool held, Vector3 position)
+		{
+			if (held && !_held) _downFrame = EngineHost.frameCount + 1;
+			_held = held;
+			_position = position;
+		}
+
 		public static Vector3 mousePosition
 		{
-			get { return Vector3.zero; }
+			get { return _position; }
 		}
 
 		public static bool GetMouseButton(int button)
 		{
-			return false;
+			return button == 0 && _held;
 		}
 
 		public static bool GetMouseButtonDown(int button)
 		{
-			return false;
+			return button == 0 && _held && _downFrame == EngineHost.frameCount;
 		}
 	}
 
