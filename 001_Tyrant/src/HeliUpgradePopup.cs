@@ -145,6 +145,7 @@ public class HeliUpgradePopup : Popup
 			long endTime = Managers.Upgrade.getUpgradeEndTime();
 			long startTime = Managers.Upgrade.getUpgradeStartTime();
 			int secondsLeft = (int)(endTime - Managers.GameTime.seconds);
+			rushCost = Managers.Store.getSpeedUpCost( secondsLeft );
 		}
 		else
 		{
@@ -157,9 +158,9 @@ public class HeliUpgradePopup : Popup
 		ServiceUpgradeDefinition def = Managers.Upgrade.getDefinition( upgrade_id );
 		ServiceUpgradeLevelDefinition nextLevelDef = def.getLevel( curLevel + 1 );
 		
-		rushCost = nextLevelDef.SoftCost;
+		int cost = nextLevelDef.SoftCost;
 		// Research starts only when coins cover the next level's cost.
-		if( Managers.Store.canAffordCoins( rushCost ) )
+		if( Managers.Store.canAffordCoins( cost ) )
 		{
 			Managers.Upgrade.startUpgrade( upgrade_id );
 			
