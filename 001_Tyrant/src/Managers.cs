@@ -99,10 +99,10 @@ public class Managers : MonoBehaviour
 		// everything after Initialization may read Initialization.LastResponse.
 		_startGroups = new List<GameManager[]>();
 		_startGroups.Add(Group(App, Analytics));
-		_startGroups.Add(Group(ScreenMgr, Achievement, Inventory, Combat, GameTime, Effects, Entity, Sprite));
+		_startGroups.Add(Group(ScreenMgr, Achievement, Inventory, Combat, GameTime, Effects, Entity, Sprite, GetComponent<CinematicManager>()));
 		_startGroups.Add(Group(Authentication));
 		_startGroups.Add(Group(Initialization));
-		_startGroups.Add(Group(Player, Deck, Mission, Faction, Fusion, Equipment, Store, Events, Upgrade, AssetBundles, iap, Data));
+		_startGroups.Add(Group(Player, Deck, Mission, Faction, Fusion, Equipment, Store, Events, Upgrade, AssetBundles, GetComponent<IAPWebManager>(), GetComponent<IAPMockManager>(), Data));
 		_startGroups.Add(Group(Audio, Card, Tutorial));
 
 		_all = new List<GameManager>();

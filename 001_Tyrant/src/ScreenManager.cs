@@ -97,6 +97,7 @@ public partial class ScreenManager : GameManager
         Messenger<string>.RemoveListener("SPECIAL_EVENT_AVAILABLE", OnEventAvailable);
         Messenger.RemoveListener("NEW_REPORTS_AVAILABLE", OnReportsAvailable);
 
+		StopAllCoroutines();
 		_isLoading = false;
 		isFading = false;
 		_curScreen = TScreen.None;
