@@ -19,6 +19,7 @@ public class StartTests
 
 		foreach (GameManager m in boot.GetComponentsInChildren<GameManager>())
 			Assert.True(m.Status == TManagerStatus.Started, m.GetType().Name + " is " + m.Status);
+		Assert.False(Managers.ScreenMgr.LoadingBG.gameObject.activeSelf);
 		Assert.False(string.IsNullOrEmpty(Managers.Player.PlayerName));
 		Assert.True(Managers.Player.Gold > 0);
 		Assert.NotEmpty(Managers.Deck.getDecks());
