@@ -132,12 +132,13 @@ public class BattleTests
 		return log.ToString();
 	}
 
-	// Ends the running battle as the combat player would, with no turn played: no damage.
+	// Ends the running battle (if the server still has it) as the combat player would; with no
+	// turn played there is no damage.
 	static void Forfeit(Watch w)
 	{
-		int n = w.Updated.Count;
+		int n = w.Updated.Count + w.Errors.Count;
 		Managers.Combat.ForfeitBattle();
-		Game.Until(() => w.Updated.Count > n);
+		Game.Until(() => w.Updated.Count + w.Errors.Count > n);
 		Managers.Combat.setCombatActive(false);
 	}
 
@@ -426,6 +427,12 @@ public class BattleTests
 			ServiceCombatData end = w.Last;
 			Game.Until(() => s.Outcome.isOpen(), 60);
 			Assert.True(Shown(s, end));
+			// The destroyed units' objects leave the field some seconds later; the terrain and the living stay.
+			Game.Frames(100);
+			int objects = 0;
+			foreach (Transform t in s.Controller.battleParent)
+				objects++;
+			Assert.Equal(1 + new List<ServiceCombatCardMapData>(end.Cards.Values).FindAll(c => c.FieldOrder >= 0 && c.CurrentHealth > 0).Count, objects);
 			Assert.Empty(w.Errors);
 			Assert.False(Managers.Combat.isCombatActive());
 			Assert.Equal(gold + end.Rewards.Gold, Managers.Player.Gold);
