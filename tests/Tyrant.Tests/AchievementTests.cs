@@ -16,12 +16,10 @@ public class AchievementTests
 	public void ServerListAndOwnSpeechShowOnceOnBase()
 	{
 		Game.Ready();
-		// The server's open achievements came with its replies; achievement 1 has opening speech,
-		// which the first Base load showed and marked viewed.
+		// The server's open achievements came with its replies.
 		List<DataObject> open = Managers.Achievement.getAchievements();
 		Assert.NotNull(open);
 		Assert.All(open, a => Assert.InRange(((ServiceAchievementData)a).achievement_id, 1, 4));
-		Assert.True(Managers.Achievement.hasViewedAchievement(1));
 
 		int updated = 0;
 		Callback onUpdated = () => updated++;

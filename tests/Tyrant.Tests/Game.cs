@@ -34,13 +34,16 @@ public static class Game
 	}
 
 	/// <summary>
-	/// Boots the game once and runs frames until it stands ready on the Base screen with no popup open;
-	/// a test that left another screen is taken back to Base.
+	/// Boots the game once and runs frames until it stands ready on the Base screen with no popup open.
+	/// Every later call starts a new player: the stored account is dropped and the managers start
+	/// again, as ResetController does, so each test begins from the server's new-player state.
 	/// </summary>
 	public static GameObject Ready()
 	{
 		if (_boot == null)
 			_boot = Host.Boot(ServerUrl);
+		else
+			NewPlayer();
 		Until(() => Managers.IsReady);
 		// The shared game runs with the tutorial off; a tutorial test turns it on and restores it.
 		if (Managers.Player.TutorialSetting >= 0)
@@ -51,7 +54,34 @@ public static class Game
 		Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
 		Frames(2);
 		ClosePopups();
+		Settle();
 		return _boot;
+	}
+
+	// Runs frames for a fifth of a second of wall-clock time, so that requests in flight
+	// (the tutorial flag, start-up events) are answered before the test begins.
+	public static void Settle()
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (clock.ElapsedMilliseconds < 200)
+		{
+			EngineHost.Frame(1 / 30f);
+			Thread.Sleep(5);
+		}
+	}
+
+	private static void NewPlayer()
+	{
+		Until(() => Managers.IsReady);
+		ClosePopups();
+		Managers.Authentication.ResetCredentials();
+		bool down = false;
+		_MessengerCallbacks.Callback onShutdown = () => down = true;
+		Messenger.AddListener(EngineEvents.MANAGERS_SHUTDOWN, onShutdown);
+		Managers.ForceShutdown();
+		Until(() => down);
+		Messenger.RemoveListener(EngineEvents.MANAGERS_SHUTDOWN, onShutdown);
+		Managers.ForceStartup();
 	}
 
 	// Closes what is open, each after its shadow has faded in, and lets the shadow's fade out end.

@@ -40,10 +40,12 @@ public class StaticDataTests
 		Assert.Equal(1, cards.getCardRarity(999));
 		Assert.Equal("ranger_desert", cards.getCardMesh(999));
 
-		Tutorial tutorial = Loaded<Tutorial>("_tutorials").Single();
+		Assert.Equal(new[] { "Welcome", "Gear" }, Loaded<Tutorial>("_tutorials").Select(t => t.Name));
+		Tutorial tutorial = Loaded<Tutorial>("_tutorials").First();
 		Assert.Equal("Welcome", tutorial.Name);
 		Assert.Equal("squad", tutorial.Completion.Single().Key);
-		TutorialStep step = tutorial.Steps.Single();
+		Assert.Equal(2, tutorial.Steps.Count);
+		TutorialStep step = tutorial.Steps.First();
 		Assert.Equal(1, step.ID);
 		Assert.True(step.MessageConfirmRequired);
 		Assert.Equal("Base", step.Requirements.Single().Value);

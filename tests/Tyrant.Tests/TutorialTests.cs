@@ -5,13 +5,17 @@ using Xunit;
 public class TutorialTests
 {
 	// Restarts the tutorial manager as a new start would, at the given tutorial setting.
-	static void Restart(int setting)
+	static void Restart(int setting, int campaignProgress = -1)
 	{
 		TutorialManager t = Managers.Tutorial;
 		// A guide left running by another test is finished first.
 		for (int i = 0; i < 5 && t.Disabled && t.CurrentStep != null; i++)
 			t.ConfirmMessage();
 		Managers.Player.TutorialSetting = setting;
+		Game.Settle();
+		// Set after the flag's reply, which brings the campaigns anew.
+		if (campaignProgress >= 0)
+			Managers.Mission.getCampaign(1).Progress = campaignProgress;
 		t.Shutdown();
 		t.Startup();
 		Game.Until(() => t.Status == TManagerStatus.Started);
@@ -47,11 +51,10 @@ public class TutorialTests
 			// A player past the first mission skips the tutorials.
 			if (first != null)
 			{
-				first.Progress = 1;
-				Restart(0);
+				Restart(0, 1);
 				Assert.True(t.Disabled);
 				Assert.Equal(-2, Managers.Player.TutorialSetting);
-				first.Progress = 0;
+				Managers.Mission.getCampaign(1).Progress = 0;
 			}
 
 			Restart(1);
@@ -124,7 +127,7 @@ public class TutorialTests
 		finally
 		{
 			Messenger.RemoveListener("INITIAL_DATA_UPDATED", onInit);
-			if (first != null) first.Progress = progress;
+			if (first != null) Managers.Mission.getCampaign(1).Progress = progress;
 			Restart(setting);
 			Managers.ScreenMgr.UnlockUI();
 			foreach (GameObject g in new[] { squadBay.gameObject, generator.gameObject, store.gameObject, other })
