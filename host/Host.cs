@@ -49,6 +49,8 @@ public static class Host
 
 		boot.GetComponent<AppManager>().DevUrl = server;
 		boot.GetComponent<DataManager>().XmlUrl = new string[] { "assets/tutorial.xml", "assets/cards.xml" };
+		// A string field saved in the scene reads as empty, not null.
+		boot.GetComponent<CombatManager>().timestamp = string.Empty;
 
 		AudioManager audio = boot.GetComponent<AudioManager>();
 		audio.musicSource = boot.AddComponent<AudioSource>();

@@ -4,13 +4,6 @@ using Xunit;
 
 public class EquipmentTests
 {
-	static void Done(GameObject root)
-	{
-		while (Managers.ScreenMgr.IsPopupOpen) Managers.ScreenMgr.CloseActivePopup();
-		Object.Destroy(root);
-		Game.Frames(2);
-	}
-
 	static List<int> Listed(EquipmentPopup p)
 	{
 		p.grid.ForceUpdate();
@@ -80,6 +73,6 @@ public class EquipmentTests
 		Game.Until(() => Managers.Deck.getCard(unit).EquipmentID == 0);
 		Game.Frames(2);
 		Assert.Equal("Equip", panel.equipmentName.text);
-		Done(root);
+		Game.Done(root);
 	}
 }

@@ -5,13 +5,6 @@ using Xunit;
 
 public class FusionTests
 {
-	static void Done(GameObject root)
-	{
-		while (Managers.ScreenMgr.IsPopupOpen) Managers.ScreenMgr.CloseActivePopup();
-		UnityEngine.Object.Destroy(root);
-		Game.Frames(2);
-	}
-
 	// The armory popup as its prefab holds it: thumbnails with their parts, four slots, the recipe grid.
 	static FusionPopup Build(GameObject root)
 	{
@@ -103,7 +96,7 @@ public class FusionTests
 		Managers.Store.rushForging();
 		Game.Until(() => Managers.Player.taskData.ForgeItem == 0);
 		Assert.Equal(bonds - cost, Managers.Player.WarBonds);
-		Done(root);
+		Game.Done(root);
 	}
 
 	[Fact]
@@ -127,6 +120,6 @@ public class FusionTests
 		List<ServiceFusionData> open = Managers.Fusion.getFusionData().FindAll(f => !f.isResearched);
 		open.Sort((a, b) => b.getOrder().CompareTo(a.getOrder()));
 		Assert.Equal(Managers.Upgrade.getDefinition(open[0].UpgradeID).Name, info.titleLabel.text);
-		Done(root);
+		Game.Done(root);
 	}
 }

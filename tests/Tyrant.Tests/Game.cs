@@ -121,6 +121,17 @@ public static class Game
 	}
 
 	/// <summary>
+	/// Ends a test's scene: closes the open popups and destroys the objects the test built.
+	/// </summary>
+	public static void Done(GameObject root)
+	{
+		while (Managers.ScreenMgr.IsPopupOpen)
+			Managers.ScreenMgr.CloseActivePopup();
+		UnityEngine.Object.Destroy(root);
+		Frames(2);
+	}
+
+	/// <summary>
 	/// Runs the given number of frames of 1/30 s.
 	/// </summary>
 	public static void Frames(int count)

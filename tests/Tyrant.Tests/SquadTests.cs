@@ -5,13 +5,6 @@ using Xunit;
 public class SquadTests
 {
 	// Closes what is left open (a reply may stack a popup) before the objects go.
-	static void Done(GameObject root)
-	{
-		while (Managers.ScreenMgr.IsPopupOpen) Managers.ScreenMgr.CloseActivePopup();
-		Object.Destroy(root);
-		Game.Frames(2);
-	}
-
 	// The squad bay as its prefab holds it: slots that take a dropped unit, reserves that take it back, the drag controller.
 	static SquadPopup Build(GameObject root)
 	{
@@ -170,7 +163,7 @@ public class SquadTests
 		Assert.Equal(last.DeckID, PlayerPrefs.GetInt(DeckManager.ACTIVE_DECK_KEY));
 		Assert.Equal(last.Name, p.titleLabel.text);
 		Managers.Deck.SetActiveDeck(before);
-		Done(root);
+		Game.Done(root);
 	}
 
 	[Fact]
@@ -207,6 +200,6 @@ public class SquadTests
 		Assert.Equal("That squad is not being repaired.", Managers.ScreenMgr.DialogPopup.messageLabel.text);
 		Assert.True(p.squadButton.gameObject.activeSelf);
 		Assert.Equal(0, Managers.Deck.GetDeckByID(deck).RepairEndTime);
-		Done(root);
+		Game.Done(root);
 	}
 }

@@ -5,13 +5,6 @@ using Xunit;
 
 public class UnitTests
 {
-	static void Done(GameObject root)
-	{
-		while (Managers.ScreenMgr.IsPopupOpen) Managers.ScreenMgr.CloseActivePopup();
-		Object.Destroy(root);
-		Game.Frames(2);
-	}
-
 	static List<ServiceCardData> Shown(UnitGrid grid)
 	{
 		grid.ForceUpdate();
@@ -72,7 +65,7 @@ public class UnitTests
 		Assert.Same(loose, shown[0]);
 		Assert.Same(slotted, shown[2]);
 		Assert.Null(shown[1]);
-		Done(root);
+		Game.Done(root);
 	}
 
 	[Fact]
@@ -97,7 +90,7 @@ public class UnitTests
 		Assert.False(box.upgradeArrow.activeSelf);
 		box.UpdateElement(0, null);
 		Assert.False(box.upgradeArrow.activeSelf);
-		Done(root);
+		Game.Done(root);
 	}
 
 	[Fact]
@@ -133,7 +126,7 @@ public class UnitTests
 		box.onUnitTapped();
 		Assert.Equal("Gunship", popup.titleLabel.text);
 		Assert.False(panel.equipmentSlot.activeSelf);
-		Done(root);
+		Game.Done(root);
 	}
 
 	[Fact]
