@@ -1,4 +1,4 @@
-// The start: what Unity and the boot scene would do, and nothing more. It builds the boot scene's
+// The start: what the engine and the boot scene would do, and nothing more. It builds the boot scene's
 // objects (the Managers object with every manager and its inspector values, the "Kongregate"
 // object, the camera, blank placeholders for the screen overlays and popups), points
 // AppManager.DevUrl at the server given by --server, and runs frames until stopped (or --seconds N).

@@ -40,10 +40,6 @@ public class CombatPlayer : MonoBehaviour
 
 	void Awake()
 	{
-		if (controller == null)
-		{
-			controller = (CombatController)FindObjectOfType(typeof(CombatController));
-		}
 		if (PlayerPanel == null)
 		{
 			PlayerPanel = gameObject.AddComponent<PlayerInfoPanel>();

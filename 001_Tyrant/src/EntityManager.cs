@@ -22,10 +22,7 @@ public class EntityManager : GameManager
 
 	public void addEntity(Entity e)
 	{
-		if (e != null && !_entities.Contains(e))
-		{
-			_entities.Add(e);
-		}
+		_entities.Add(e);
 	}
 
 	public void removeEntity(Entity e)

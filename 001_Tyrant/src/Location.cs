@@ -9,15 +9,6 @@ public class Location : ServiceData
 	public string Name { get; set; }
 	public string MapBG { get; set; }
 
-	public Location()
-	{
-	}
-
-	public Location(JSONObject json)
-	{
-		Map(json);
-	}
-
 	public override void Map(JSONObject json)
 	{
 		ID = JSONUtils.ToJSONInt(json, "id");

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Holds every manager. The statics are set in Awake; the managers start only once Kongregate
+/// Holds every manager. The statics are set in Awake; the managers start only once the sign-in
 /// reports a login (OnKongLogged), group by group, each group after the one before reports Started.
 /// </summary>
 [AddComponentMenu("Tyrant/Managers/Managers")]
@@ -117,7 +117,7 @@ public class Managers : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called by KongGameObject when Kongregate is ready; this is what starts the managers.
+	/// Called by KongGameObject when the sign-in is ready; this is what starts the managers.
 	/// </summary>
 	public void OnKongLogged()
 	{

@@ -61,8 +61,6 @@ public class MeshPool
 
 	public void releaseMesh(GameObject mesh)
 	{
-		if (mesh == null) return;
-
 		string path;
 		if (!_keys.TryGetValue(mesh, out path))
 		{

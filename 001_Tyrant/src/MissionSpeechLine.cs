@@ -21,11 +21,6 @@ public class MissionSpeechLine : ServiceData
 		CameraPosition = -1;
 	}
 
-	public MissionSpeechLine(JSONObject json) : this()
-	{
-		Map(json);
-	}
-
 	public override void Map(JSONObject json)
 	{
 		CommanderID = JSONUtils.ToJSONString(json, "commander", "elia");

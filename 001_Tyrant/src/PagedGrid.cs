@@ -89,18 +89,6 @@ public class PagedGrid : MonoBehaviour
 		_dirty = true;
 	}
 
-	public void NextPage()
-	{
-		_first += Columns * Rows;
-		ForceUpdate();
-	}
-
-	public void PrevPage()
-	{
-		_first -= Columns * Rows;
-		ForceUpdate();
-	}
-
 	public void ForceUpdate()
 	{
 		_dirty = false;

@@ -1,18 +1,7 @@
-using UnityEngine;
-
 /// <summary>
-/// Doubles the size of its object on phones, where the screen is small. isPhone is set once at
-/// start; the battle camera reads it too.
+/// Whether the game runs on a phone; the battle camera picks its size from it.
 /// </summary>
-public class PhoneDoubleSize : MonoBehaviour
+public static class PhoneDoubleSize
 {
 	public static bool isPhone;
-
-	void Awake()
-	{
-		if (isPhone)
-		{
-			transform.localScale = transform.localScale * 2f;
-		}
-	}
 }

@@ -88,7 +88,6 @@ public class PlayerManager : GameManager
 			| StoreSetting(MUSIC_FLAG, data.MusicSetting ? 1 : 0)
 			| StoreSetting(TUTORIAL_FLAG, data.TutorialSetting));
 
-		Messenger.Broadcast("PLAYER_DATA_UPDATED");
 		if (changed) Messenger.Broadcast("PLAYER_SETTING_UPDATED");
 	}
 

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Conversions between screen, UI and battle positions, and picking by raycast. UI world
-/// units are the tk2d camera's pixels, from its bottom-left corner.
+/// units are the UI camera's pixels, from its bottom-left corner.
 /// </summary>
 public static class ScreenUtil
 {

@@ -80,11 +80,6 @@ public class Service : IGameService
 		return Call("getPurchaseIdentifiers", j => new GetPurchaseIdentifiersResponse(j), cb.Invoke, "platform", platform);
 	}
 
-	public IEnumerator VerifyPurchase(string platform, string receipt, string signature, CallbackVerifyPurchase cb)
-	{
-		return Call("verifyPurchase", j => new VerifyPurchaseResponse(j), cb.Invoke, "platform", platform, "receipt", receipt, "signature", signature);
-	}
-
 	public IEnumerator getStoreItems(APICallback cb)
 	{
 		return Call<APIResponse>("getStoreItems", j => new BuyResponse(j), cb.Invoke);

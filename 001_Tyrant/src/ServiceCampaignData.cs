@@ -14,15 +14,6 @@ public class ServiceCampaignData : ServiceData
 	public int Progress { get; set; }
 	public int MaxProgress { get; set; }
 
-	public ServiceCampaignData()
-	{
-	}
-
-	public ServiceCampaignData(JSONObject json)
-	{
-		Map(json);
-	}
-
 	public override void Map(JSONObject json)
 	{
 		CampaignID = JSONUtils.ToJSONInt(json, "campaign_id");

@@ -6,15 +6,6 @@ using Tyrant.Utils;
 /// </summary>
 public class ServiceCombatAttackData : ServiceData
 {
-	public ServiceCombatAttackData()
-	{
-	}
-
-	public ServiceCombatAttackData(JSONObject json)
-	{
-		this.Map(json);
-	}
-
 	public int SourceUID { get; set; }
 	public int TargetUID { get; set; }
 	public int Damage { get; set; }

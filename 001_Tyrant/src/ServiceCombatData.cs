@@ -10,9 +10,7 @@ public class ServiceCombatData : ServiceData
 {
 	public int HostID { get; set; }
 	public long BattleID { get; set; }
-	public string AttackerID { get; set; }
 	public string DefenderID { get; set; }
-	public int Turn { get; set; }
 	public int Outcome { get; set; }
 	public Dictionary<string, ServiceCombatCardMapData> Cards { get; set; }
 	public List<int> Hand { get; set; }
@@ -38,9 +36,7 @@ public class ServiceCombatData : ServiceData
 	{
 		HostID = JSONUtils.ToJSONInt(json, "host_id");
 		BattleID = JSONUtils.ToJSONLong(json, "battle_id");
-		AttackerID = JSONUtils.ToJSONString(json, "attacker_id");
 		DefenderID = JSONUtils.ToJSONString(json, "defender_id");
-		Turn = JSONUtils.ToJSONInt(json, "turn");
 		Outcome = JSONUtils.ToJSONInt(json, "outcome");
 		Cards = new Dictionary<string, ServiceCombatCardMapData>();
 		JSONObject map = json == null ? null : json.GetField("card_map");

@@ -7,15 +7,6 @@ using Tyrant.Utils;
 /// </summary>
 public class ServiceCombatTurnData : ServiceData
 {
-	public ServiceCombatTurnData()
-	{
-	}
-
-	public ServiceCombatTurnData(JSONObject json)
-	{
-		this.Map(json);
-	}
-
 	// Counts from 1 through the whole battle.
 	public int Turn { get; set; }
 	public string OwnerID { get; set; }

@@ -22,11 +22,6 @@ public class ServiceEquipmentData : ServiceData
 		CardTypes = new List<int>();
 	}
 
-	public ServiceEquipmentData(JSONObject json) : this()
-	{
-		Map(json);
-	}
-
 	public override void Map(JSONObject json)
 	{
 		EquipmentID = JSONUtils.ToJSONInt(json, "equipment_id");

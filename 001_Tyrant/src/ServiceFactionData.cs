@@ -11,15 +11,6 @@ public class ServiceFactionData : ServiceData
 	public string picture { get; set; }
 	public string character { get; set; }
 
-	public ServiceFactionData()
-	{
-	}
-
-	public ServiceFactionData(JSONObject json)
-	{
-		Map(json);
-	}
-
 	public override void Map(JSONObject json)
 	{
 		id = JSONUtils.ToJSONInt(json, "id");

@@ -25,11 +25,6 @@ public class ServiceFusionData : ServiceData
 		ItemRequirements = new List<ServiceItemData>();
 	}
 
-	public ServiceFusionData(JSONObject json) : this()
-	{
-		Map(json);
-	}
-
 	public int getOrder()
 	{
 		return Order;

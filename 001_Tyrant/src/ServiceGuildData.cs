@@ -1,25 +1,6 @@
-using Tyrant.Utils;
-
 /// <summary>
-/// The group the player belongs to (faction).
+/// The group the player belongs to (faction); the client reads nothing from it.
 /// </summary>
 public class ServiceGuildData : ServiceData
 {
-	public int ID { get; set; }
-	public string Name { get; set; }
-
-	public ServiceGuildData()
-	{
-	}
-
-	public ServiceGuildData(JSONObject json)
-	{
-		Map(json);
-	}
-
-	public override void Map(JSONObject json)
-	{
-		ID = JSONUtils.ToJSONInt(json, "id");
-		Name = JSONUtils.ToJSONString(json, "name");
-	}
 }

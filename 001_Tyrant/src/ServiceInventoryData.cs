@@ -8,15 +8,6 @@ public class ServiceInventoryData : ServiceData
 	public int ItemID { get; set; }
 	public int NumOwned { get; set; }
 
-	public ServiceInventoryData()
-	{
-	}
-
-	public ServiceInventoryData(JSONObject json)
-	{
-		Map(json);
-	}
-
 	public override void Map(JSONObject json)
 	{
 		ItemID = JSONUtils.ToJSONInt(json, "item_id");

@@ -8,15 +8,6 @@ public class ServiceItemData : ServiceData
 	public int itemID { get; set; }
 	public int quantity { get; set; }
 
-	public ServiceItemData()
-	{
-	}
-
-	public ServiceItemData(JSONObject json)
-	{
-		Map(json);
-	}
-
 	public override void Map(JSONObject json)
 	{
 		itemID = JSONUtils.ToJSONInt(json, "item_id");

@@ -13,15 +13,6 @@ public class ServicePurchaseIdentifierData : ServiceData
 	public bool Hidden { get; set; }
 	public double EndTime { get; set; }
 
-	public ServicePurchaseIdentifierData()
-	{
-	}
-
-	public ServicePurchaseIdentifierData(JSONObject json)
-	{
-		Map(json);
-	}
-
 	public override void Map(JSONObject json)
 	{
 		Identifier = JSONUtils.ToJSONString(json, "identifier");

@@ -5,10 +5,7 @@ using Tyrant.Utils;
 /// </summary>
 public class ServiceRivalData : ServiceData
 {
-	public string UserID { get; set; }
 	public string Name { get; set; }
-	public int Level { get; set; }
-	public int TrophyRating { get; set; }
 
 	public ServiceRivalData()
 	{
@@ -21,9 +18,6 @@ public class ServiceRivalData : ServiceData
 
 	public override void Map(JSONObject json)
 	{
-		UserID = JSONUtils.ToJSONString(json, "user_id");
 		Name = JSONUtils.ToJSONString(json, "name");
-		Level = JSONUtils.ToJSONInt(json, "level");
-		TrophyRating = JSONUtils.ToJSONInt(json, "trophy_rating");
 	}
 }

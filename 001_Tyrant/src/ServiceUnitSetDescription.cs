@@ -9,15 +9,6 @@ public class ServiceUnitSetDescription : ServiceData
 	public int MinRarity { get; set; }
 	public int MaxRarity { get; set; }
 
-	public ServiceUnitSetDescription()
-	{
-	}
-
-	public ServiceUnitSetDescription(JSONObject json)
-	{
-		Map(json);
-	}
-
 	public override void Map(JSONObject json)
 	{
 		Set = JSONUtils.ToJSONInt(json, "set");

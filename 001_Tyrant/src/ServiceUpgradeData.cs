@@ -8,15 +8,6 @@ public class ServiceUpgradeData : ServiceData
 	public int UpgradeID { get; set; }
 	public int Level { get; set; }
 
-	public ServiceUpgradeData()
-	{
-	}
-
-	public ServiceUpgradeData(JSONObject json)
-	{
-		Map(json);
-	}
-
 	public override void Map(JSONObject json)
 	{
 		UpgradeID = JSONUtils.ToJSONInt(json, "upgrade_id");

@@ -23,11 +23,6 @@ public class ServiceUpgradeDefinition : ServiceData
 		Levels = new List<ServiceUpgradeLevelDefinition>();
 	}
 
-	public ServiceUpgradeDefinition(JSONObject json) : this()
-	{
-		Map(json);
-	}
-
 	public int getMaxLevel()
 	{
 		int max = 0;

@@ -14,15 +14,6 @@ public class ServiceUpgradeLevelDefinition : ServiceData
 	public int BankCap { get; set; }
 	public int MoneyPerHour { get; set; }
 
-	public ServiceUpgradeLevelDefinition()
-	{
-	}
-
-	public ServiceUpgradeLevelDefinition(JSONObject json)
-	{
-		Map(json);
-	}
-
 	public override void Map(JSONObject json)
 	{
 		Level = JSONUtils.ToJSONInt(json, "level");

@@ -5,7 +5,6 @@ using Tyrant.Utils;
 /// </summary>
 public class ServiceUserData : ServiceData
 {
-	public string UserID { get; set; }
 	public string Name { get; set; }
 	public int Level { get; set; }
 	public int XP { get; set; }
@@ -33,7 +32,6 @@ public class ServiceUserData : ServiceData
 
 	public override void Map(JSONObject json)
 	{
-		UserID = JSONUtils.ToJSONString(json, "user_id");
 		Name = JSONUtils.ToJSONString(json, "name");
 		Level = JSONUtils.ToJSONInt(json, "level", 1);
 		XP = JSONUtils.ToJSONInt(json, "xp");

@@ -16,15 +16,6 @@ public class ServiceUserTaskData : ServiceData
 	public int BankAmount { get; set; }
 	public long LastCollectTime { get; set; }
 
-	public ServiceUserTaskData()
-	{
-	}
-
-	public ServiceUserTaskData(JSONObject json)
-	{
-		Map(json);
-	}
-
 	public override void Map(JSONObject json)
 	{
 		ForgeItem = JSONUtils.ToJSONInt(json, "forge_item");

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Swaps sprites within the game's tk2d collections, and builds sprites from images on the web.
+/// Swaps sprites within the game's sprite collections, and builds sprites from images on the web.
 /// A downloaded sprite gets a collection object of its own, which its owner destroys with it.
 /// </summary>
 [AddComponentMenu("Tyrant/Managers/Sprite Manager")]

@@ -17,7 +17,6 @@ public class StoreManager : GameManager
 	public float HC_EXP;
 
 	public List<ServiceStoreItemData> StoreItems = new List<ServiceStoreItemData>();
-	public ServiceStoreItemData StoreBanner;
 
 	protected float _forgeAskedAt = -1000f;
 
@@ -39,7 +38,6 @@ public class StoreManager : GameManager
 	public void OnStoreDataRetrieved(APIResponse response)
 	{
 		if (response.StoreItems != null) StoreItems = response.StoreItems;
-		if (response.StoreBanner != null) StoreBanner = response.StoreBanner;
 		Messenger.Broadcast("STORE_ITEMS_UPDATED");
 	}
 

@@ -165,8 +165,7 @@ public class UnitInfoThumbnail : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Names this thumbnail for the tutorial arrows ("squadSlot.N", "card.N"). Both callers ask for
-	/// PointingUp, the prompt's default, so only the id is passed on.
+	/// Names this thumbnail for the tutorial arrows ("squadSlot.N", "card.N").
 	/// </summary>
 	public void setTutorialElement(string elementID, TPromptOrientation orientation)
 	{
@@ -174,6 +173,7 @@ public class UnitInfoThumbnail : MonoBehaviour
 		if (element == null)
 			element = gameObject.AddComponent<TutorialElement>();
 		element.ElementID = elementID;
+		element.Orientation = orientation;
 	}
 
 	// The thumbnail is lifted while dragged, if dragging is on.

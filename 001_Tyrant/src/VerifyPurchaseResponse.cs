@@ -1,9 +1,8 @@
 using UnityEngine;
 
-using Tyrant.Utils;
-
 /// <summary>
-/// The server's verdict on a store receipt. The members carry the JSON keys' names.
+/// The server's verdict on a store receipt, as IAPManager.OnReceiptVerified reads it. Nothing
+/// asks the server for one.
 /// </summary>
 public class VerifyPurchaseResponse : GameServiceResponse
 {
@@ -19,18 +18,5 @@ public class VerifyPurchaseResponse : GameServiceResponse
 
 	public VerifyPurchaseResponse() : base()
 	{
-	}
-
-	public VerifyPurchaseResponse(JSONObject json) : base(json)
-	{
-		gross_amount = JSONUtils.ToJSONString(json, "gross_amount");
-		currency_code = JSONUtils.ToJSONString(json, "currency_code");
-		product_id = JSONUtils.ToJSONString(json, "product_id");
-		quantity_purchased = JSONUtils.ToJSONString(json, "quantity_purchased");
-		transaction_id = JSONUtils.ToJSONString(json, "transaction_id");
-		purchase_type = JSONUtils.ToJSONString(json, "purchase_type");
-		hc = JSONUtils.ToJSONInt(json, "hc");
-		sc = JSONUtils.ToJSONInt(json, "sc");
-		sc2 = JSONUtils.ToJSONInt(json, "sc2");
 	}
 }

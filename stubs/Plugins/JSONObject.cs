@@ -70,11 +70,6 @@ public class JSONObject
 		AddField(name, value == null ? new JSONObject(Type.NULL) : new JSONObject(Type.STRING) { str = value });
 	}
 
-	public void AddField(string name, int value) { AddField(name, (double)value); }
-	public void AddField(string name, long value) { AddField(name, (double)value); }
-	// Through its shortest text, so 0.1f prints as 0.1.
-	public void AddField(string name, float value) { AddField(name, double.Parse(value.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture)); }
-
 	public void AddField(string name, double value)
 	{
 		AddField(name, new JSONObject(Type.NUMBER) { n = value });

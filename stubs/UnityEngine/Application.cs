@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application (the engine is not here). There are no scenes: LoadLevel
+// Stand-in for UnityEngine's Application (the engine is not here). There are no scenes: LoadLevel
 // records the name and, at the end of the frame, destroys every object not kept with DontDestroyOnLoad.
 using System;
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's script attributes (the engine is not here). SerializeField marks a private
+// Stand-in for UnityEngine's script attributes (the engine is not here). SerializeField marks a private
 // field that Instantiate copies; RequireComponent makes AddComponent add the named type first.
 using System;
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioSource and AudioClip (the engine is not here): there is no sound
+// Stand-in for UnityEngine's AudioSource and AudioClip (the engine is not here): there is no sound
 // card, so a source only keeps its clip, volume, mute and playing state.
 namespace UnityEngine
 {

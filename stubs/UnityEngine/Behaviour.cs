@@ -1,4 +1,4 @@
-// Stand-in for Unity's Behaviour (the engine is not here): a component that can be enabled and disabled.
+// Stand-in for UnityEngine's Behaviour (the engine is not here): a component that can be enabled and disabled.
 namespace UnityEngine
 {
 	public class Behaviour : Component

@@ -1,6 +1,6 @@
-// Stand-in for Unity's Object.Instantiate (the engine is not here). A GameObject is copied
+// Stand-in for UnityEngine's Object.Instantiate (the engine is not here). A GameObject is copied
 // with its children and components; a component's copy is the matching component of the copied
-// object. Like Unity, a script's fields are copied when Unity would serialize them (public or
+// object. As in the engine, a script's fields are copied when they would be serialized (public or
 // [SerializeField], not [NonSerialized]: numbers, strings, enums, engine structs, engine objects,
 // arrays and List<T> of these, and [Serializable] classes of the game); other fields keep what the
 // new instance's constructor gave them. References to objects inside the copied hierarchy point

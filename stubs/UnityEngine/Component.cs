@@ -1,4 +1,4 @@
-// Stand-in for Unity's Component (the engine is not here): a part attached to a GameObject.
+// Stand-in for UnityEngine's Component (the engine is not here): a part attached to a GameObject.
 namespace UnityEngine
 {
 	public class Component : Object

@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutines (the engine is not here): YieldInstruction, Coroutine,
+// Stand-in for UnityEngine's coroutines (the engine is not here): YieldInstruction, Coroutine,
 // WaitForSeconds, WaitForEndOfFrame and AsyncOperation. A routine may yield 0 or null (next
 // frame), a WaitForSeconds (scaled time), a WaitForEndOfFrame, a WWW (until done), a Coroutine
 // (until it ends) or another IEnumerator (run nested).

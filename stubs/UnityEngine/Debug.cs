@@ -1,4 +1,4 @@
-// Stand-in for Unity's Debug (the engine is not here): the log goes to the console.
+// Stand-in for UnityEngine's Debug (the engine is not here): the log goes to the console.
 using System;
 
 namespace UnityEngine

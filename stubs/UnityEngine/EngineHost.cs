@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop (the engine is not here). Two calls exist only in the stand-in:
+// Stand-in for UnityEngine's player loop (the engine is not here). Two calls exist only in the stand-in:
 // EngineHost.Frame(deltaTime) runs one frame and EngineHost.RegisterResource(path, asset) makes
 // Resources.Load(path) return asset. Everything else here is the engine's own bookkeeping.
 using System;

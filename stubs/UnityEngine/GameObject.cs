@@ -1,4 +1,4 @@
-// Stand-in for Unity's GameObject (the engine is not here): an object in the scene holding a
+// Stand-in for UnityEngine's GameObject (the engine is not here): an object in the scene holding a
 // Transform and components, with its own active state.
 using System;
 using System.Collections.Generic;

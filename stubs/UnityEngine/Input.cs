@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input, Touch and TouchScreenKeyboard (the engine is not here): there is no
+// Stand-in for UnityEngine's Input, Touch and TouchScreenKeyboard (the engine is not here): there is no
 // mouse and no touch screen; touch input reaches the game through the FingerGestures stand-in, and
 // the primary pointer that Input reports is held and moved by one stand-in-only call.
 namespace UnityEngine
@@ -34,16 +34,12 @@ namespace UnityEngine
 		}
 	}
 
+	// Only named: the game's tk2dUITouch keeps one.
 	public enum TouchPhase
 	{
-		Began,
-		Moved,
-		Stationary,
-		Ended,
-		Canceled
 	}
 
-	// No touch screen produces one; the tk2d stand-in reads these members.
+	// No touch screen produces one; the game's tk2dUITouch reads these members.
 	public struct Touch
 	{
 		public TouchPhase phase { get; private set; }

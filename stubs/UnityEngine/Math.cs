@@ -1,4 +1,4 @@
-// Stand-in for Unity's value types and math helpers (the engine is not here): Vector2, Vector3,
+// Stand-in for UnityEngine's value types and math helpers (the engine is not here): Vector2, Vector3,
 // Quaternion, Color, Bounds, Mathf, Random and LayerMask, computing for real.
 using System;
 using System.Collections.Generic;
@@ -142,7 +142,7 @@ namespace UnityEngine
 			return new Vector3(a.x * d, a.y * d, a.z * d);
 		}
 
-		// Approximate, as in Unity: equal when closer than 1e-5.
+		// Approximate, as in the engine: equal when closer than 1e-5.
 		public static bool operator ==(Vector3 lhs, Vector3 rhs)
 		{
 			return (lhs - rhs).sqrMagnitude < 9.99999944E-11f;
@@ -262,7 +262,7 @@ namespace UnityEngine
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
 		}
 
-		// Unity's order: Z, then X, then Y.
+		// The engine's order: Z, then X, then Y.
 		internal static Quaternion Euler(Vector3 e)
 		{
 			return Mul(AngleAxis(e.y, Vector3.up), Mul(AngleAxis(e.x, new Vector3(1f, 0f, 0f)), AngleAxis(e.z, Vector3.forward)));

@@ -1,4 +1,4 @@
-// Stand-in for Unity's message calls (the engine is not here): a script's method is called by
+// Stand-in for UnityEngine's message calls (the engine is not here): a script's method is called by
 // name (Awake, Update, SendMessage targets ...), of any access, declared on its class or a base class.
 using System;
 using System.Collections.Generic;
@@ -32,7 +32,7 @@ namespace UnityEngine
 		}
 
 		// A method taking one parameter gets value; one taking none is called without it.
-		// An exception is logged and the caller goes on, as in Unity.
+		// An exception is logged and the caller goes on, as in the engine.
 		internal static bool Send(Component c, string name, object value, bool hasValue)
 		{
 			MethodInfo[] methods = Find(c.GetType(), name);

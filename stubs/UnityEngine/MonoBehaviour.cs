@@ -1,4 +1,4 @@
-// Stand-in for Unity's MonoBehaviour (the engine is not here): the base of script components,
+// Stand-in for UnityEngine's MonoBehaviour (the engine is not here): the base of script components,
 // which receive Awake, OnEnable, Start, Update, LateUpdate, OnDisable and OnDestroy by name.
 using System.Collections;
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Object (the engine is not here): a named engine object that
+// Stand-in for UnityEngine.Object (the engine is not here): a named engine object that
 // compares equal to null once destroyed, with Destroy, Instantiate, the Find calls and DontDestroyOnLoad.
 using System;
 

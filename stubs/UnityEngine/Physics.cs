@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics queries (the engine is not here): rays are tested against the
+// Stand-in for UnityEngine's physics queries (the engine is not here): rays are tested against the
 // BoxColliders of active objects; nothing moves by physics.
 using System;
 using System.Collections.Generic;
@@ -48,13 +48,11 @@ namespace UnityEngine
 
 		public Vector3 center
 		{
-			get { return _center; }
 			set { _center = value; }
 		}
 
 		public Vector3 size
 		{
-			get { return _size; }
 			set { _size = value; }
 		}
 

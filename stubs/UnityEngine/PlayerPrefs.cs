@@ -1,4 +1,4 @@
-// Stand-in for Unity's PlayerPrefs (the engine is not here): kept in memory for the process's life.
+// Stand-in for UnityEngine's PlayerPrefs (the engine is not here): kept in memory for the process's life.
 using System.Collections.Generic;
 
 namespace UnityEngine

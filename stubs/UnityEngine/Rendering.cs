@@ -1,4 +1,4 @@
-// Stand-in for Unity's camera, renderer, material, light and animation (the engine is not here):
+// Stand-in for UnityEngine's camera, renderer, material, light and animation (the engine is not here):
 // nothing is drawn; they keep what is set on them. The screen is taken as 960 x 640 pixels.
 using System;
 using System.Collections;
@@ -116,7 +116,6 @@ namespace UnityEngine
 
 		public int cullingMask
 		{
-			get { return _cullingMask; }
 			set { _cullingMask = value; }
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources (the engine is not here). There is no art, so:
+// Stand-in for UnityEngine's Resources (the engine is not here). There is no art, so:
 // - an object registered under the path (EngineHost.RegisterResource) is returned when it fits
 //   the asked type (a registered GameObject gives its component of the asked component type);
 // - otherwise Load(path, type) returns a blank placeholder of that type: a GameObject (for a

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Social API (the engine is not here): there is no social platform, so the
+// Stand-in for UnityEngine's Social API (the engine is not here): there is no social platform, so the
 // local user is never signed in and reports fail.
 using System;
 using UnityEngine.SocialPlatforms;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Time (the engine is not here): the clock, advanced only by EngineHost.Frame.
+// Stand-in for UnityEngine's Time (the engine is not here): the clock, advanced only by EngineHost.Frame.
 using System;
 
 namespace UnityEngine

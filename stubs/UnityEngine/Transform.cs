@@ -1,4 +1,4 @@
-// Stand-in for Unity's Transform (the engine is not here): the position, rotation and scale of
+// Stand-in for UnityEngine's Transform (the engine is not here): the position, rotation and scale of
 // a GameObject, local to its parent, and the parent/child tree.
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +21,6 @@ namespace UnityEngine
 
 		public Quaternion localRotation
 		{
-			get { return lr; }
 			set { lr = value; }
 		}
 
@@ -63,7 +62,7 @@ namespace UnityEngine
 			get { return Quaternion.Rotate(rotation, new Vector3(0, 1, 0)); }
 		}
 
-		// Setting the parent keeps the world position, rotation and scale, as Unity 4 does.
+		// Setting the parent keeps the world position, rotation and scale, as the engine does.
 		public Transform parent
 		{
 			get { return p; }

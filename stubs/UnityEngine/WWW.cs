@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW and WWWForm (the engine is not here): real HTTP through HttpClient,
+// Stand-in for UnityEngine's WWW and WWWForm (the engine is not here): real HTTP through HttpClient,
 // GET for a bare URL and a form-urlencoded POST for a WWWForm. A coroutine that yields a WWW
 // resumes once it is done.
 using System;

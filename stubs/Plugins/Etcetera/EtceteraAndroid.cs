@@ -1,4 +1,4 @@
-// Stand-in for Prime31's EtceteraAndroid plug-in: the phone's alert, review prompt, web view and
+// Stand-in for the EtceteraAndroid plug-in: the phone's alert, review prompt, web view and
 // local notifications. There is no phone, so each call is logged; notifications get increasing ids.
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,10 +8,10 @@ public static class EtceteraAndroid
 	private static int _lastNotificationId;
 	private static readonly Dictionary<int, string> _notifications = new Dictionary<int, string>();
 
-	public static void askForReview(int launchesUntilPrompt, int hoursUntilFirstPrompt, int hoursBetweenPrompts, string title, string message, bool isAmazonAppStore)
+	public static void askForReview(int launchesUntilPrompt, int hoursUntilFirstPrompt, int hoursBetweenPrompts, string title, string message, bool otherStore)
 	{
 		Debug.Log("EtceteraAndroid.askForReview: \"" + title + "\" \"" + message + "\" after " + launchesUntilPrompt + " launches, "
-			+ hoursUntilFirstPrompt + "h first, every " + hoursBetweenPrompts + "h" + (isAmazonAppStore ? " (Amazon)" : ""));
+			+ hoursUntilFirstPrompt + "h first, every " + hoursBetweenPrompts + "h" + (otherStore ? " (other store)" : ""));
 	}
 
 	public static void showAlert(string title, string message, string positiveButton)

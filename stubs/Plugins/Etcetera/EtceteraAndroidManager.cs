@@ -1,5 +1,5 @@
-// Stand-in for Prime31's EtceteraAndroidManager: the event of the native alert's buttons. No
-// native alert is shown (EtceteraAndroid only logs it), so nothing clicks a button.
+// Stand-in for the EtceteraAndroid plug-in's EtceteraAndroidManager: the event of the native
+// alert's buttons. No native alert is shown (EtceteraAndroid only logs it), so nothing clicks a button.
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plug-in's multiplayer Invitation: only named by the
+// Stand-in for the GooglePlayGames plug-in's multiplayer Invitation: only named by the
 // first commit's InvitationReceivedDelegate; nothing reads it.
 namespace GooglePlayGames.BasicApi.Multiplayer
 {

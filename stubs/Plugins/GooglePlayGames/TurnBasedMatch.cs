@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plug-in's TurnBasedMatch: only named by the first
+// Stand-in for the GooglePlayGames plug-in's TurnBasedMatch: only named by the first
 // commit's MatchDelegate; nothing reads it.
 namespace GooglePlayGames.BasicApi.Multiplayer
 {

@@ -9,15 +9,15 @@ public class KongregateAPI
 {
 	public static class Settings
 	{
-		public static bool AdXEnabledAndroid { get; set; }
-		public static string AdxId { get; set; }
-		public static string AdxQAUntil { get; set; }
-		public static string AppleId { get; set; }
-		public static string AutoAnalyticsMode { get; set; }
-		public static string KeenProjectId { get; set; }
-		public static string KeenWriteKey { get; set; }
-		public static int SwrveAppId { get; set; }
-		public static string SwrveApiKey { get; set; }
+		public static bool AdXEnabledAndroid;
+		public static string AdxId;
+		public static string AdxQAUntil;
+		public static string AppleId;
+		public static string AutoAnalyticsMode;
+		public static string KeenProjectId;
+		public static string KeenWriteKey;
+		public static int SwrveAppId;
+		public static string SwrveApiKey;
 	}
 
 	private static KongregateAPI _api;
@@ -189,11 +189,9 @@ public class KongregateAPI
 			_api = api;
 		}
 
-		public bool NativeRendering { get; private set; }
-
+		// There is no Kongregate button to draw.
 		public void ButtonSetNativeRendering(bool enabled)
 		{
-			NativeRendering = enabled;
 		}
 
 		// A guest session has no Kongregate window to show: it opens and closes at once.

@@ -1,5 +1,5 @@
-// Stand-in for 2D Toolkit's tk2dBaseSprite, the base of tk2dSprite and tk2dSlicedSprite. It keeps
-// what the game sets (collection, sprite id and name, colour, scale); there is no mesh to draw.
+// Stand-in for the tk2d plug-in's tk2dBaseSprite, the base of tk2dSprite and tk2dSlicedSprite. It
+// keeps what the game sets (collection, sprite id and name, colour, scale); there is no mesh to draw.
 using UnityEngine;
 
 public class tk2dBaseSprite : MonoBehaviour
@@ -15,13 +15,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	public tk2dSpriteCollectionData Collection
 	{
 		get { return collection; }
-		set { collection = value; }
-	}
-
-	public int spriteId
-	{
-		get { return _spriteId; }
-		set { SetSprite(value); }
 	}
 
 	// Stand-in only: the name of the sprite last set, by name or by id.

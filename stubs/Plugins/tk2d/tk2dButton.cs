@@ -1,4 +1,4 @@
-// Stand-in for 2D Toolkit's (legacy) tk2dButton: when pressed it sends its message name to its
+// Stand-in for the tk2d plug-in's (legacy) tk2dButton: when pressed it sends its message name to its
 // target object, as the scenes wire buttons to handlers such as OKButtonTapped. There is no touch
 // input, so Press (stand-in only) is the tap.
 using UnityEngine;

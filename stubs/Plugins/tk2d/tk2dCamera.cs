@@ -1,4 +1,4 @@
-// Stand-in for 2D Toolkit's tk2dCamera: an orthographic camera whose view spans its native
+// Stand-in for the tk2d plug-in's tk2dCamera: an orthographic camera whose view spans its native
 // resolution in pixels from its position. There is no real screen, so it is never rescaled.
 using UnityEngine;
 

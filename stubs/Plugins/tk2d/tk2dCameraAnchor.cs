@@ -1,4 +1,4 @@
-// Stand-in for 2D Toolkit's tk2dCameraAnchor: keeps its object at an anchor point (a corner,
+// Stand-in for the tk2d plug-in's tk2dCameraAnchor: keeps its object at an anchor point (a corner,
 // edge middle or centre) of a tk2dCamera's view, every frame while enabled.
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for 2D Toolkit's tk2dSpriteAnimator: the clock of a sprite animation, advanced each
+// Stand-in for the tk2d plug-in's tk2dSpriteAnimator: the clock of a sprite animation, advanced each
 // LateUpdate. No clips or frames are loaded, so only the clip time is kept.
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for 2D Toolkit's tk2dSpriteCollectionData: a sprite collection. No atlas is loaded, so
+// Stand-in for the tk2d plug-in's tk2dSpriteCollectionData: a sprite collection. No atlas is loaded, so
 // it holds only what its builder lists: each sprite's name and size in pixels (index = sprite id).
 using System.Collections.Generic;
 using UnityEngine;

@@ -82,7 +82,7 @@ namespace Tyrant.Utils
 			return defaultValue;
 		}
 
-		public static bool ParseBool(string text)
+		static bool ParseBool(string text)
 		{
 			text = text == null ? string.Empty : text.Trim().ToLowerInvariant();
 			return text == "true" || text == "yes" || ParseInt(text, 0) > 0;
