@@ -6,8 +6,11 @@ public class SquadTests
 {
 	// Closes what is left open (a reply may stack a popup) before the objects go.
 	// The squad bay as its prefab holds it: slots that take a dropped unit, reserves that take it back, the drag controller.
-	static SquadPopup Build(GameObject root)
+	// The Base scene's squad bay, built inactive and switched on as a loaded scene would be.
+	static SquadPopup Build(out GameObject root)
 	{
+		root = Host.Named("SquadTest", null);
+		root.SetActive(false);
 		HomeBaseController controller = Host.Blank<HomeBaseController>("Base", root);
 		SquadPopup p = Host.Blank<SquadPopup>("SquadPopup", root);
 		controller.squadPopup = p;
@@ -31,6 +34,7 @@ public class SquadTests
 		p.squadGrid.Template = tile;
 		p.currentSquadBox.gameObject.AddComponent<tk2dButton>();
 		p.currentSquadBox.squadPopup = p;
+		root.SetActive(true);
 		return p;
 	}
 
@@ -81,10 +85,8 @@ public class SquadTests
 	public void SquadBayAddsAndRemovesDraggedUnitsThroughTheServerAndDeploys()
 	{
 		Game.Ready();
-		GameObject root = Host.Named("SquadTest", null);
-		root.SetActive(false);
-		SquadPopup p = Build(root);
-		root.SetActive(true);
+		GameObject root;
+		SquadPopup p = Build(out root);
 		p.controller.onTapHeli(HelicarrierButton.HELI_SQUADS);
 		Game.Frames(3);
 		int deck = Managers.Deck.CurrentDeckID;
@@ -134,10 +136,8 @@ public class SquadTests
 	public void SquadListSelectsSquadsAndIgnoresLockedTiles()
 	{
 		Game.Ready();
-		GameObject root = Host.Named("SquadTest", null);
-		root.SetActive(false);
-		SquadPopup p = Build(root);
-		root.SetActive(true);
+		GameObject root;
+		SquadPopup p = Build(out root);
 		p.OpenPopup();
 		p.onOpenSquadList();
 		Game.Frames(3);
@@ -170,10 +170,8 @@ public class SquadTests
 	public void RepairingSquadShowsItsTimerAndRushAsksTheServer()
 	{
 		Game.Ready();
-		GameObject root = Host.Named("SquadTest", null);
-		root.SetActive(false);
-		SquadPopup p = Build(root);
-		root.SetActive(true);
+		GameObject root;
+		SquadPopup p = Build(out root);
 		p.OpenPopup();
 		Game.Frames(2);
 		Assert.False(p.rushWidget.activeSelf);
