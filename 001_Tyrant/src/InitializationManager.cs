@@ -188,6 +188,7 @@ public class InitializationManager : GameManager
 		if( serverVersion > 0 && serverVersion > clientVersion)
 		{
 			Debug.Log("Client needs an update. " + res.iTunesAppID + " reqVersion=" + serverVersion);
+			EtceteraAndroidManager.alertButtonClickedEvent -= onClickUpdate;
 			EtceteraAndroidManager.alertButtonClickedEvent += onClickUpdate;
 
 			EtceteraAndroid.showAlert("New Version", "A new update is available!  Please update now.", "Update");

@@ -206,19 +206,37 @@ public class StartTests
 	}
 
 	[Fact]
-	public void ANewerClientVersionShowsTheUpdateAlert()
+	public void ANewerClientVersionAsksForTheUpdateAndItsButtonRestartsOnce()
 	{
 		Game.Ready();
 		InitializationManager init = Managers.Initialization;
-		string reply = "{\"result\":true,\"common_fields\":{},\"version\":\"" + init.Version + "\",\"latest_client_version\":";
-		string alert = "showAlert: \"New Version\" \"A new update is available!  Please update now.\" [Update]";
-
-		Assert.Contains(alert, Log(() => Hand(init, "OnDataUpdated", new InitResponse(new JSONObject(reply + "9}")))));
-		Assert.DoesNotContain(alert, Log(() => Hand(init, "OnDataUpdated", new InitResponse(new JSONObject(reply + "8}")))));
-
-		InitResponse mine = init.LastResponse;
-		init.UpdateGame();
-		Game.Until(() => init.LastResponse != mine);
+		GameData.Game["latest_client_version"] = 9;
+		init.UpdateSeconds = -1;
+		string log;
+		try
+		{
+			// The refresh of each screen load brings a reply that asks for the update.
+			log = Log(() =>
+			{
+				foreach (TScreen screen in new[] { TScreen.Store, TScreen.Base })
+				{
+					InitResponse last = init.LastResponse;
+					Managers.ScreenMgr.NavigateTo(screen);
+					Game.Until(() => init.LastResponse != last);
+				}
+				EtceteraAndroidManager.PressAlertButton();
+				Game.Until(() => Application.loadedLevelName == "ResetScreen");
+				Game.Frames(30);
+			});
+		}
+		finally
+		{
+			GameData.Game["latest_client_version"] = 8;
+			init.UpdateSeconds = 3600;
+		}
+		Assert.Equal(2, log.Split("showAlert: \"New Version\" \"A new update is available!  Please update now.\" [Update]").Length - 1);
+		Assert.Single(log.Split('\n'), l => l.Contains("showWebView: https://play.google.com/store/apps/details?id=" + Managers.App.ANDROID_BUNDLE));
+		ResetScene();
 	}
 
 	// The ResetScreen scene holds the ResetController; the restart ends on Base.

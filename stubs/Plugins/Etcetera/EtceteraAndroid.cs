@@ -1,5 +1,6 @@
 // Stand-in for the EtceteraAndroid plug-in: the phone's alert, review prompt, web view and
 // local notifications. There is no phone, so each call is logged; notifications get increasing ids.
+// The shown alert's button is kept until EtceteraAndroidManager.PressAlertButton presses it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,6 +8,7 @@ public static class EtceteraAndroid
 {
 	private static int _lastNotificationId;
 	private static readonly Dictionary<int, string> _notifications = new Dictionary<int, string>();
+	internal static string shownAlertButton;
 
 	public static void askForReview(int launchesUntilPrompt, int hoursUntilFirstPrompt, int hoursBetweenPrompts, string title, string message, bool otherStore)
 	{
@@ -17,6 +19,7 @@ public static class EtceteraAndroid
 	public static void showAlert(string title, string message, string positiveButton)
 	{
 		Debug.Log("EtceteraAndroid.showAlert: \"" + title + "\" \"" + message + "\" [" + positiveButton + "]");
+		shownAlertButton = positiveButton;
 	}
 
 	public static void showWebView(string url)
