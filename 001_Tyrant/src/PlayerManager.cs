@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// The player's numbers from user_data and user_tasks, and the sound, music and tutorial
@@ -15,6 +16,8 @@ public class PlayerManager : GameManager
 	protected ServiceUserData _user = new ServiceUserData();
 	// Flags sent and not yet answered; until then a reply may still carry the old values.
 	protected int _flagsPending;
+	// A flag request is on its way; the next one waits for its reply.
+	protected bool _flagSending;
 
 	public ServiceUserTaskData taskData { get; set; }
 
@@ -103,9 +106,20 @@ public class PlayerManager : GameManager
 		if (Service != null)
 		{
 			_flagsPending++;
-			StartCoroutine(Service.SetUserFlag(flag, value, OnFlagSet));
+			StartCoroutine(SendFlag(flag, value));
 		}
 		Messenger.Broadcast("PLAYER_SETTING_UPDATED");
+	}
+
+	// Flags go one at a time in the order they were set, so the server keeps the last value set
+	// (the tutorial's 2 and -1 come in one frame).
+	protected IEnumerator SendFlag(string flag, int value)
+	{
+		while (_flagSending)
+			yield return 0;
+		_flagSending = true;
+		yield return StartCoroutine(Service.SetUserFlag(flag, value, OnFlagSet));
+		_flagSending = false;
 	}
 
 	protected bool StoreSetting(string flag, int value)

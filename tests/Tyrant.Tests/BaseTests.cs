@@ -18,7 +18,7 @@ internal static class BaseScene
 			GameObject assets = Host.Named("Prefabs", null);
 			assets.SetActive(false);
 			HelicarrierTooltip tip = Host.Blank<HelicarrierTooltip>("HeliTooltip", assets);
-			tip.gameObject.AddComponent<TutorialElement>();
+			tip.gameObject.AddComponent<TutorialElement>().highlight = Host.Named("Highlight", tip.gameObject);
 			tk2dButton tap = tip.gameObject.AddComponent<tk2dButton>();
 			tap.targetObject = tip.gameObject;
 			tap.messageName = "onTap";

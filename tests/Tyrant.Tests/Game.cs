@@ -37,21 +37,24 @@ public static class Game
 	/// Boots the game once and runs frames until it stands ready on the Base screen with no popup open.
 	/// Every later call starts a new player: the stored account is dropped and the managers start
 	/// again, as ResetController does, so each test begins from the server's new-player state.
+	/// With tutorial, the new player's tutorial stays on and this returns once the Base screen loaded.
 	/// </summary>
-	public static GameObject Ready()
+	public static GameObject Ready(bool tutorial = false)
 	{
 		if (_boot == null)
 			_boot = Host.Boot(ServerUrl);
 		else
 			NewPlayer();
 		Until(() => Managers.IsReady);
-		// The shared game runs with the tutorial off; a tutorial test turns it on and restores it.
-		if (Managers.Player.TutorialSetting >= 0)
+		// The shared game runs with the tutorial off.
+		if (!tutorial && Managers.Player.TutorialSetting >= 0)
 			Managers.Player.TutorialSetting = -1;
 		ClosePopups();
 		if (Managers.ScreenMgr.CurrentScreen != TScreen.Base)
 			Managers.ScreenMgr.NavigateTo(TScreen.Base, true);
 		Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		if (tutorial)
+			return _boot;
 		Frames(2);
 		ClosePopups();
 		Settle();
@@ -73,6 +76,8 @@ public static class Game
 	private static void NewPlayer()
 	{
 		Until(() => Managers.IsReady);
+		// A guide that an earlier test left open ends as the player's tap on its line ends it.
+		Managers.Tutorial.ConfirmMessage();
 		ClosePopups();
 		Managers.Authentication.ResetCredentials();
 		bool down = false;

@@ -7,7 +7,7 @@ public class SquadTests
 	// Closes what is left open (a reply may stack a popup) before the objects go.
 	// The squad bay as its prefab holds it: slots that take a dropped unit, reserves that take it back, the drag controller.
 	// The Base scene's squad bay, built inactive and switched on as a loaded scene would be.
-	static SquadPopup Build(out GameObject root)
+	internal static SquadPopup Build(out GameObject root)
 	{
 		root = Host.Named("SquadTest", null);
 		root.SetActive(false);

@@ -40,7 +40,7 @@ public class StaticDataTests
 		Assert.Equal(1, cards.getCardRarity(999));
 		Assert.Equal("ranger_desert", cards.getCardMesh(999));
 
-		Assert.Equal(new[] { "Welcome", "Gear" }, Loaded<Tutorial>("_tutorials").Select(t => t.Name));
+		Assert.Equal(new[] { "Welcome", "Squad" }, Loaded<Tutorial>("_tutorials").Select(t => t.Name));
 		Tutorial tutorial = Loaded<Tutorial>("_tutorials").First();
 		Assert.Equal("Welcome", tutorial.Name);
 		Assert.Equal("squad", tutorial.Completion.Single().Key);
@@ -48,7 +48,7 @@ public class StaticDataTests
 		TutorialStep step = tutorial.Steps.First();
 		Assert.Equal(1, step.ID);
 		Assert.True(step.MessageConfirmRequired);
-		Assert.Equal("Base", step.Requirements.Single().Value);
+		Assert.Empty(step.Requirements);
 		Assert.Equal(new[] { "Welcome aboard, Commander. This carrier is our base.", "Open the squad bay to ready your units." }, step.Messages.Select(m => m.Speech));
 		Guide guide = Loaded<Guide>("_guides").Single();
 		Assert.Equal("Fusion", guide.Name);
