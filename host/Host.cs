@@ -77,6 +77,12 @@ public static class Host
 		screens.Tooltip = Blank<TooltipPopup>("Tooltip", boot);
 		screens.ConfirmPopup = Blank<ConfirmPopup>("ConfirmPopup", boot);
 		screens.SpeedUpPopup = Blank<SpeedUpPopup>("SpeedUpPopup", boot);
+		// Switched on in the scene, so that it listens from its Awake; its claim button names its handler.
+		AchievementPopup achievements = Blank<AchievementPopup>("AchievementPopup", boot);
+		achievements.gameObject.SetActive(true);
+		tk2dButton claim = Named("ClaimButton", achievements.gameObject).AddComponent<tk2dButton>();
+		claim.targetObject = achievements.gameObject;
+		claim.messageName = "onClaimTapped";
 		screens.transition = Blank<Animation>("Transition", boot);
 		screens.transitionFade = Blank<FadeChildren>("TransitionFade", boot);
 		// A prefab, not a scene object: Notify destroys every NotificationDisplay in the scene before cloning it.

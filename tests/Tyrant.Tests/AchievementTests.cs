@@ -55,46 +55,35 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void CompletedIsBroadcastClaimedAndHoldsNavigationUntilPopupsClose()
+	public void AWonBattlesAchievementIsShownClaimedAndTheAskedNavigationRuns()
 	{
-		Game.Ready();
-		Popup shown = Host.Blank<Popup>("AchievementPopup", null);
-		List<int> completedIds = new List<int>();
-		int updated = 0;
-		Callback<List<DataObject>> onCompleted = list =>
+		BattleTests.Ready();
+		using (BattleTests.Watch w = new BattleTests.Watch())
 		{
-			foreach (ServiceAchievementData a in list) completedIds.Add(a.achievement_id);
-			if (!shown.isOpen()) shown.OpenPopup();
-		};
-		Callback onUpdated = () => updated++;
-		Messenger<List<DataObject>>.AddListener("ACHIEVEMENTS_COMPLETED", onCompleted);
-		Messenger.AddListener("ACHIEVEMENTS_UPDATED", onUpdated);
-		try
-		{
-			Reply("\"completed_achievements\":[{\"achievement_id\":3,\"progress\":1,\"max_progress\":1}]");
-			Assert.Equal(new[] { 3 }, completedIds);
-			Assert.True(Managers.Achievement.HasCompleted);
-
-			// A navigation while a completion is pending announces it again and waits.
-			Assert.False(Managers.ScreenMgr.NavigateTo(TScreen.Store));
-			Assert.Equal(new[] { 3, 3 }, completedIds);
-			Game.Frames(3);
-			Assert.Equal(TScreen.Base, Managers.ScreenMgr.CurrentScreen);
-
-			// The popup claims it through the server; the server's reply carries no pending completion.
-			Managers.Achievement.completeAchievement(3);
-			Game.Until(() => updated > 0);
-			Assert.False(Managers.Achievement.HasCompleted);
-			Assert.Equal(TScreen.Base, Managers.ScreenMgr.CurrentScreen);
-
-			shown.ClosePopup();
-			Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Store && Application.loadedLevelName == "StoreScreen");
-		}
-		finally
-		{
-			Messenger<List<DataObject>>.RemoveListener("ACHIEVEMENTS_COMPLETED", onCompleted);
-			Messenger.RemoveListener("ACHIEVEMENTS_UPDATED", onUpdated);
-			Object.Destroy(shown.gameObject);
+			BattleTests.Hunt("1000001");
+			BattleTests.Scene s = BattleTests.Load();
+			Game.Until(() => w.Started.Count == 1 && BattleTests.HandShows(s, w.Started[0]));
+			while (w.Updated.Count == 0 || w.Last.Outcome == 0)
+			{
+				int n = w.Updated.Count;
+				s.Hand.OnChooseHandCard(s.Hand.CardSlots[0].getUID());
+				Game.Until(() => w.Updated.Count > n && (w.Last.Outcome != 0 || BattleTests.HandShows(s, w.Last)), 120);
+			}
+			Assert.Equal(1, w.Last.Outcome);
+			Game.Until(() => s.Outcome.isOpen(), 60);
+			s.Outcome.OKButtonTapped();
+			AchievementPopup popup = (AchievementPopup)Object.FindObjectOfType(typeof(AchievementPopup));
+			Assert.True(popup.isShowing());
+			Assert.Equal("First Victory: +200 credits", popup.messageLabel.text);
+			// The way to Base waits for the claim.
+			Game.Frames(90);
+			Assert.Equal("CombatScreen", Application.loadedLevelName);
+			int gold = Managers.Player.Gold;
+			Assert.True(popup.GetComponentsInChildren<tk2dButton>()[0].Press());
+			Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+			Assert.False(popup.isOpen());
+			Assert.Equal(gold + 200, Managers.Player.Gold);
+			Assert.DoesNotContain(Managers.Achievement.getAchievements(), a => ((ServiceAchievementData)a).achievement_id == 1);
 		}
 	}
 }

@@ -13,7 +13,7 @@ using Xunit;
 /// </summary>
 public class BattleTests
 {
-	class Scene
+	internal class Scene
 	{
 		public CombatController Controller;
 		public CombatPlayer Player;
@@ -24,7 +24,7 @@ public class BattleTests
 	}
 
 	// Records the battle messages while a test runs.
-	class Watch : IDisposable
+	internal class Watch : IDisposable
 	{
 		public List<ServiceCombatData> Started = new List<ServiceCombatData>(), Updated = new List<ServiceCombatData>();
 		public List<string> Errors = new List<string>();
@@ -62,7 +62,7 @@ public class BattleTests
 	static bool _assets;
 
 	// Ready on Base, with the art the battle code loads from Resources: music and the health bar.
-	static void Ready()
+	internal static void Ready()
 	{
 		Game.Ready();
 		// A battle an earlier test left running would keep the server from starting another.
@@ -77,7 +77,7 @@ public class BattleTests
 		EngineHost.RegisterResource("UI/Health Bar Mini", Host.Blank<CombatInfoTooltip>("Health Bar Mini", null).gameObject);
 	}
 
-	static void Hunt(string rival)
+	internal static void Hunt(string rival)
 	{
 		Managers.Combat.timestamp = string.Empty;
 		Managers.Combat.StartHunting(rival);
@@ -95,23 +95,9 @@ public class BattleTests
 	{
 		if (Managers.ScreenMgr.CurrentScreen != TScreen.Base)
 			Managers.ScreenMgr.NavigateTo(TScreen.Base);
-		// An achievement completed by a victory holds the navigation until the achievement popup
-		// (a scene's, stood in for here) is claimed and closed.
+		// An achievement completed by a victory holds the navigation until its popup is claimed.
 		if (Managers.Achievement.HasCompleted)
-		{
-			List<DataObject> done = null;
-			Callback<List<DataObject>> completed = list => done = list;
-			Messenger<List<DataObject>>.AddListener("ACHIEVEMENTS_COMPLETED", completed);
-			Managers.Achievement.BroadcastCompleted();
-			Messenger<List<DataObject>>.RemoveListener("ACHIEVEMENTS_COMPLETED", completed);
-			Popup shown = Host.Blank<Popup>("AchievementPopup", null);
-			shown.OpenPopup();
-			foreach (ServiceAchievementData a in done)
-				Managers.Achievement.completeAchievement(a.achievement_id);
-			Game.Until(() => !Managers.Achievement.HasCompleted);
-			shown.ClosePopup();
-			UnityEngine.Object.Destroy(shown.gameObject);
-		}
+			((Component)UnityEngine.Object.FindObjectOfType(typeof(AchievementPopup))).GetComponentsInChildren<tk2dButton>()[0].Press();
 		Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
 	}
 
@@ -143,7 +129,7 @@ public class BattleTests
 	}
 
 	// The CombatScreen scene, built switched off and then switched on, as a loaded scene starts.
-	static Scene Load()
+	internal static Scene Load()
 	{
 		Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Combat && Application.loadedLevelName == "CombatScreen");
 		GameObject root = Host.Named("CombatScreen", null);
@@ -225,7 +211,7 @@ public class BattleTests
 	}
 
 	// The hand shows the server's hand, in its order.
-	static bool HandShows(Scene s, ServiceCombatData d)
+	internal static bool HandShows(Scene s, ServiceCombatData d)
 	{
 		List<int> shown = new List<int>();
 		foreach (UnitInfoThumbnail t in s.Hand.CardSlots)

@@ -154,7 +154,7 @@ public class ScreenTests
 		int shown = 0;
 		Callback<List<DataObject>> onCompleted = list => shown++;
 		Messenger<List<DataObject>>.AddListener("ACHIEVEMENTS_COMPLETED", onCompleted);
-		Popup modal = Host.Blank<Popup>("TestModal", null);
+		Popup modal = null;
 		Popup plain = Host.Blank<Popup>("TestPlain", null);
 		plain.IsModal = false;
 		try
@@ -164,8 +164,9 @@ public class ScreenTests
 			Assert.False(sm.NavigateTo(TScreen.Store));
 			Assert.Equal(1, shown);
 
-			// The achievement popups come up, the player reads them; the list is then spent.
-			sm.Open(modal);
+			// The achievement popup came up, another one over it; the list is then spent.
+			modal = (Popup)Object.FindObjectOfType(typeof(AchievementPopup));
+			Assert.True(modal.isOpen());
 			sm.Open(plain);
 			Managers.Achievement.UpdateCompleted(new List<ServiceAchievementData>());
 			Game.Frames(150);
@@ -184,7 +185,6 @@ public class ScreenTests
 			Messenger<List<DataObject>>.RemoveListener("ACHIEVEMENTS_COMPLETED", onCompleted);
 			Managers.Achievement.UpdateCompleted(new List<ServiceAchievementData>());
 			Home();
-			Object.Destroy(modal.gameObject);
 			Object.Destroy(plain.gameObject);
 		}
 	}
