@@ -98,6 +98,8 @@ public class CombatManager : GameManager
 		}
 		else
 		{
+			// Also handed to the battle screen, which is often not up yet to hear the broadcast.
+			Managers.ScreenMgr.ScreenParams["combat_error"] = response.Response.ResultMessage;
 			Messenger<string>.Broadcast("COMBAT_ERROR", response.Response.ResultMessage);
 		}
 	}

@@ -69,6 +69,12 @@ public class CombatPlayer : MonoBehaviour
 		{
 			onCombatStarted(Managers.Combat.LastCombatData);
 		}
+		// So is a refused start or resume, which the screen's params carry.
+		string refusal;
+		if (Managers.ScreenMgr.ScreenParams.TryGetValue("combat_error", out refusal))
+		{
+			onCombatError(refusal);
+		}
 		StartCoroutine(Run());
 	}
 
@@ -157,6 +163,11 @@ public class CombatPlayer : MonoBehaviour
 		}
 		// A refused card goes back into the hand.
 		_restoreHand = true;
+		// With no battle running there is nothing to surrender: the way back leads out.
+		if (!Managers.Combat.isCombatActive())
+		{
+			_over = true;
+		}
 	}
 
 	protected void onCardSelected(int cardUID, int fieldOrder)

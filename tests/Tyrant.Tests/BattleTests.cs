@@ -348,6 +348,29 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ARefusedStartOrResumeIsSaidOnTheBattleScreenThatLeadsBack()
+	{
+		Ready();
+		using (Watch w = new Watch())
+			foreach (string refusal in new[] { "That player was not found.", "That battle was not found." })
+			{
+				if (w.Errors.Count == 0)
+					Hunt("999");
+				else
+					Managers.Combat.ResumeCombat();
+				Game.Until(() => w.Errors.Contains(refusal));
+				Assert.Equal("BaseScreen", Application.loadedLevelName);
+				Load();
+				DialogPopup said = Managers.ScreenMgr.DialogPopup;
+				Game.Until(() => said.isOpen());
+				Assert.Equal(refusal, said.messageLabel.text);
+				said.onTapNext();
+				Managers.ScreenMgr.NavigateBack();
+				Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+			}
+	}
+
+	[Fact]
 	public void BattlePlaysTheServersTurnsOnTheFieldToItsOutcome()
 	{
 		Ready();
