@@ -423,6 +423,7 @@ public class BattleTests
 			{
 				for (int i = 0; i < 3; i++)
 					Messenger.Broadcast("COMBAT_ESCALATE_POLLING");
+				Game.Until(() => w.Updated.Count == 3);
 				Game.Frames(10);
 				Assert.Equal(3, w.Updated.Count);
 			}
