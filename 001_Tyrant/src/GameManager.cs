@@ -41,6 +41,9 @@ public abstract class GameManager : MonoBehaviour, IManager
 
 	public virtual void PreInit()
 	{
+		// Each start sends the credentials the Authentication manager holds now (none after a wipe).
+		if (_service != null)
+			OnCredentialsUpdated();
 	}
 
 	public abstract void Startup();

@@ -74,7 +74,8 @@ public static class Game
 	{
 		Until(() => Managers.IsReady);
 		ClosePopups();
-		Managers.Authentication.ResetCredentials();
+		// As the debug screen's Reset account does.
+		PlayerPrefs.DeleteAll();
 		bool down = false;
 		_MessengerCallbacks.Callback onShutdown = () => down = true;
 		Messenger.AddListener(EngineEvents.MANAGERS_SHUTDOWN, onShutdown);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -220,23 +219,18 @@ public class ServicesTests
 		debug.onTapReturn();
 		Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base);
 
-		// The account's preferences are put back, so the running game keeps its account.
-		Dictionary<string, object> prefs = (Dictionary<string, object>)typeof(PlayerPrefs).GetField("prefs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		Dictionary<string, object> kept = new Dictionary<string, object>(prefs);
-		try
-		{
-			debug.ForceReloadTapped();
-			Assert.False(PlayerPrefs.HasKey("lastversion"));
-			Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.ResetScreen);
-			debug = Host.Blank<DebugController>("DebugController", null);
-			debug.ResetAccountTapped();
-			Assert.Empty(prefs);
-		}
-		finally
-		{
-			foreach (KeyValuePair<string, object> p in kept)
-				prefs[p.Key] = p.Value;
-		}
+		// Reset account: the restart makes a new account and lands on Base as it.
+		string old = Managers.Authentication.UserID;
+		Host.Blank<DebugController>("DebugController", null).ResetAccountTapped();
+		Game.Until(() => Application.loadedLevelName == "ResetScreen");
+		Host.Named("ResetController", null).AddComponent<ResetController>();
+		Game.Until(() => Managers.IsReady && Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		Assert.NotEqual(old, Managers.Authentication.UserID);
+		Assert.Equal("Commander " + Managers.Authentication.UserID, Managers.Player.PlayerName);
+
+		Host.Blank<DebugController>("DebugController", null).ForceReloadTapped();
+		Assert.False(PlayerPrefs.HasKey("lastversion"));
+		Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.ResetScreen);
 	}
 
 	[Fact]
