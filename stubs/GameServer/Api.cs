@@ -8,6 +8,7 @@ public class Api
 {
 	static readonly HashSet<string> Light = new HashSet<string> { "getVersionNumber", "setDeviceToken", "logEvent", "getPurchaseIdentifiers", "verifyPurchase" };
 	readonly Dictionary<int, User> users = new Dictionary<int, User>();
+	readonly Dictionary<string, User> kongLinks = new Dictionary<string, User>();
 	readonly long startTime = GameData.Now;
 
 	public string Handle(string message, Dictionary<string, string> f)
@@ -17,6 +18,15 @@ public class Api
 		User u;
 		users.TryGetValue(Int(f, "user_id"), out u);
 		if (u != null && (!f.ContainsKey("password") || f["password"] != u.Password)) u = null;
+		// A Kongregate user is linked to the first account that sends its kong_id; another account
+		// asking for its account with that kong_id is offered the linked one.
+		if (u != null && f.ContainsKey("kong_id") && !kongLinks.TryAdd(f["kong_id"], u) && kongLinks[f["kong_id"]] != u && message == "getUserAccount")
+		{
+			u = kongLinks[f["kong_id"]];
+			r["new_user"] = u.Id.ToString();
+			r["new_password"] = u.Password;
+			r["platform_link"] = "Kongregate";
+		}
 		if (message == "getUserAccount" && u == null)
 		{
 			u = NewUser(r);
@@ -68,7 +78,7 @@ public class Api
 					J.Add(e, "quantity", 1);
 				}
 				r["user_cards"] = cards;
-				r["platform_link"] = string.Empty;
+				r["platform_link"] ??= string.Empty;
 				r["new_name"] = J.S(d, "name");
 				return null;
 			case "initGame":

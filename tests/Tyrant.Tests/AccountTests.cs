@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using _MessengerCallbacks;
@@ -42,42 +41,44 @@ public class AccountTests
 	}
 
 	[Fact]
-	public void ALinkedProfileIsOfferedAndYesOrNoDecides()
+	public void AKongregateUserOnASecondDeviceIsOfferedTheLinkedProfileAndYesOrNoDecides()
 	{
 		Game.Ready();
 		AuthenticationManager auth = Managers.Authentication;
-		string mine = auth.UserID;
-		// A profile on the server that the player's platform account is linked to.
-		string answer = new HttpClient().PostAsync(Game.ServerUrl + "api.php?message=getUserAccount", new StringContent("")).Result.Content.ReadAsStringAsync().Result;
-		JSONObject linked = new JSONObject(answer);
-		string id = linked.GetField("new_user").str;
-		string reply = "{\"result\":true,\"version\":\"" + Managers.Initialization.Version + "\",\"new_user\":\"" + id + "\",\"new_password\":\"" + linked.GetField("new_password").str
-			+ "\",\"platform_link\":\"Kongregate\",\"user_data\":{\"name\":\"Linked Ace\",\"trophy_rating\":1234,\"stars\":7}}";
+		string linked = auth.UserID;
+		try
+		{
+			// The first device signs in; the restart's requests link its account to the Kongregate user.
+			KongregateAPI.SignIn(77, "ace", "t1");
+			Game.Restart();
+			// A second device: its own account, from the debug screen's reset; its next start asks.
+			Host.Blank<DebugController>("DebugController", null).ResetAccountTapped();
+			Game.Restart();
+			string mine = auth.UserID;
+			Host.Blank<DebugController>("DebugController", null).ForceReloadTapped();
+			Game.Restart(auth.confPopup.isOpen);
+			Assert.Contains("linked to your Kongregate account", auth.confPopup.messageLabel.text);
+			Assert.Equal(new[] { "Commander " + linked, "1000", "0" }, new[] { auth.nameLabel.text, auth.trophyLabel.text, auth.starsLabel.text });
+			auth.OnConfirmNo();
+			Game.Until(Game.OnBase);
+			Assert.Equal("Commander " + mine, Managers.Player.PlayerName);
+			Assert.Equal("no_sync", Sent(() => Managers.Initialization.UpdateGame(), false)["no_sync"]);
 
-		Hand(reply);
-		Assert.True(auth.confPopup.isOpen());
-		Assert.Contains("linked to your Kongregate account", auth.confPopup.messageLabel.text);
-		Assert.Equal(new[] { "Linked Ace", "1234", "7" }, new[] { auth.nameLabel.text, auth.trophyLabel.text, auth.starsLabel.text });
-
-		auth.OnConfirmNo();
-		Assert.False(auth.confPopup.isOpen());
-		Assert.Equal(mine, auth.UserID);
-		Dictionary<string, string> sent = Sent(() => Managers.Initialization.UpdateGame(), false);
-		Assert.Equal("no_sync", sent["no_sync"]);
-		Assert.Equal(mine, sent["user_id"]);
-
-		// The next launch does not ask again.
-		Hand(reply);
-		Assert.False(auth.confPopup.isOpen());
-		Assert.Equal(mine, auth.UserID);
-
-		auth.ResetSync();
-		Hand(reply);
-		Assert.True(auth.confPopup.isOpen());
-		auth.OnConfirmYes();
-		Assert.False(auth.confPopup.isOpen());
-		Assert.Equal(id, auth.UserID);
-		Assert.Equal("Commander " + id, PlayerNameSeenByServer());
+			// Signing out (which forgets the No) and in again asks again; Yes takes the linked account.
+			KongregateAPI.SignIn(0, "Guest", "");
+			Game.Restart();
+			KongregateAPI.SignIn(77, "ace", "t2");
+			Game.Restart(auth.confPopup.isOpen);
+			auth.OnConfirmYes();
+			Game.Until(Game.OnBase);
+			Assert.Equal(linked, auth.UserID);
+			Assert.Equal("Commander " + linked, Managers.Player.PlayerName);
+		}
+		finally
+		{
+			KongregateAPI.SignIn(0, "Guest", "");
+			Game.Frames(2);
+		}
 	}
 
 	[Fact]

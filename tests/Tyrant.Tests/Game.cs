@@ -51,7 +51,7 @@ public static class Game
 		ClosePopups();
 		if (Managers.ScreenMgr.CurrentScreen != TScreen.Base)
 			Managers.ScreenMgr.NavigateTo(TScreen.Base, true);
-		Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		Until(OnBase);
 		Frames(2);
 		ClosePopups();
 		Settle();
@@ -68,6 +68,25 @@ public static class Game
 			EngineHost.Frame(1 / 30f);
 			Thread.Sleep(5);
 		}
+	}
+
+	/// <summary>
+	/// Whether the game stands ready on the Base screen with its level loaded.
+	/// </summary>
+	public static bool OnBase()
+	{
+		return Managers.IsReady && Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen";
+	}
+
+	/// <summary>
+	/// Once the ResetScreen level is loaded, builds its ResetController as the scene would, so the
+	/// managers start again, and runs frames until the condition holds (by default, OnBase).
+	/// </summary>
+	public static void Restart(Func<bool> until = null)
+	{
+		Until(() => Application.loadedLevelName == "ResetScreen");
+		Host.Named("ResetController", null).AddComponent<ResetController>();
+		Until(until ?? OnBase);
 	}
 
 	private static void NewPlayer()

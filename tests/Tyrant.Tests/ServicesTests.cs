@@ -222,9 +222,7 @@ public class ServicesTests
 		// Reset account: the restart makes a new account and lands on Base as it.
 		string old = Managers.Authentication.UserID;
 		Host.Blank<DebugController>("DebugController", null).ResetAccountTapped();
-		Game.Until(() => Application.loadedLevelName == "ResetScreen");
-		Host.Named("ResetController", null).AddComponent<ResetController>();
-		Game.Until(() => Managers.IsReady && Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		Game.Restart();
 		Assert.NotEqual(old, Managers.Authentication.UserID);
 		Assert.Equal("Commander " + Managers.Authentication.UserID, Managers.Player.PlayerName);
 

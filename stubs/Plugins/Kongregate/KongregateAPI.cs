@@ -1,6 +1,6 @@
-// Stand-in for the Kongregate mobile SDK's KongregateAPI: a plain guest session with no sign-in.
-// One frame after Initialize it sends KONG_API_EVENT_READY by name to the listener object; the
-// analytics events, purchases and stats it is given are logged.
+// Stand-in for the Kongregate mobile SDK's KongregateAPI: a guest session until the stand-in-only
+// SignIn. One frame after Initialize it sends KONG_API_EVENT_READY by name to the listener object;
+// the analytics events, purchases and stats it is given are logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -52,6 +52,15 @@ public class KongregateAPI
 	public static KongregateAPI GetAPI()
 	{
 		return _api;
+	}
+
+	// Stand-in only: signs the user in as the Kongregate window does (user id 0 signs out to a guest)
+	// and sends the events the SDK sends for it, on the next frame.
+	public static void SignIn(long userId, string username, string token)
+	{
+		_api.Services = new ServicesAPI { UserId = userId, Username = username, Token = token };
+		_api.Send("KONG_API_EVENT_USER_CHANGED");
+		_api.Send("KONG_API_EVENT_GAME_AUTH_TOKEN_CHANGED");
 	}
 
 	public bool IsReady()
@@ -127,11 +136,15 @@ public class KongregateAPI
 
 	public class ServicesAPI
 	{
-		public bool IsGuest() { return true; }
-		public long GetUserId() { return 0L; }
-		public string GetUsername() { return "Guest"; }
+		internal long UserId;
+		internal string Username = "Guest";
 		// A guest holds no game auth token.
-		public string GetGameAuthToken() { return string.Empty; }
+		internal string Token = string.Empty;
+
+		public bool IsGuest() { return UserId == 0; }
+		public long GetUserId() { return UserId; }
+		public string GetUsername() { return Username; }
+		public string GetGameAuthToken() { return Token; }
 	}
 
 	public class AnalyticsAPI
@@ -194,7 +207,7 @@ public class KongregateAPI
 		{
 		}
 
-		// A guest session has no Kongregate window to show: it opens and closes at once.
+		// There is no Kongregate window to show: it opens and closes at once.
 		public void OpenKongregateWindow()
 		{
 			_api.Send("KONG_API_EVENT_OPENING_KONGREGATE");
