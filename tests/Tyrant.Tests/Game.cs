@@ -52,7 +52,7 @@ public static class Game
 		ClosePopups();
 		if (Managers.ScreenMgr.CurrentScreen != TScreen.Base)
 			Managers.ScreenMgr.NavigateTo(TScreen.Base, true);
-		Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		Until(OnBase);
 		if (tutorial)
 			return _boot;
 		Frames(2);
@@ -73,13 +73,33 @@ public static class Game
 		}
 	}
 
+	/// <summary>
+	/// Whether the game stands ready on the Base screen with its level loaded.
+	/// </summary>
+	public static bool OnBase()
+	{
+		return Managers.IsReady && Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen";
+	}
+
+	/// <summary>
+	/// Once the ResetScreen level is loaded, builds its ResetController as the scene would, so the
+	/// managers start again, and runs frames until the condition holds (by default, OnBase).
+	/// </summary>
+	public static void Restart(Func<bool> until = null)
+	{
+		Until(() => Application.loadedLevelName == "ResetScreen");
+		Host.Named("ResetController", null).AddComponent<ResetController>();
+		Until(until ?? OnBase);
+	}
+
 	private static void NewPlayer()
 	{
 		Until(() => Managers.IsReady);
 		// A guide that an earlier test left open ends as the player's tap on its line ends it.
 		Managers.Tutorial.ConfirmMessage();
 		ClosePopups();
-		Managers.Authentication.ResetCredentials();
+		// As the debug screen's Reset account does.
+		PlayerPrefs.DeleteAll();
 		bool down = false;
 		_MessengerCallbacks.Callback onShutdown = () => down = true;
 		Messenger.AddListener(EngineEvents.MANAGERS_SHUTDOWN, onShutdown);
