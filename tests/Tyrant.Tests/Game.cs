@@ -88,6 +88,7 @@ public static class Game
 	public static void Restart(Func<bool> until = null)
 	{
 		Until(() => Application.loadedLevelName == "ResetScreen");
+		Frames(1);
 		Host.Named("ResetController", null).AddComponent<ResetController>();
 		Until(until ?? OnBase);
 	}

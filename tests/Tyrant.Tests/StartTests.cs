@@ -67,7 +67,7 @@ public class StartTests
 		Assert.False(Managers.IsReady);
 
 		Managers.ForceStartup();
-		OnBase();
+		Game.Until(Game.OnBase);
 	}
 
 	[Fact]
@@ -84,7 +84,7 @@ public class StartTests
 		{
 			kong.SendMessage("HandleKongregateEvent", "KONG_API_EVENT_READY");
 			kong.SendMessage("HandleKongregateEvent", "KONG_API_EVENT_READY");
-			OnBase();
+			Game.Until(Game.OnBase);
 			kong.SendMessage("HandleKongregateEvent", "KONG_API_EVENT_READY");
 			Game.Frames(30);
 			Assert.Equal(1, ready);
@@ -97,7 +97,7 @@ public class StartTests
 		kong.SendMessage("HandleKongregateEvent", "KONG_API_EVENT_GAME_AUTH_TOKEN_CHANGED");
 		Game.Frames(1);
 		Assert.Equal("ResetScreen", Application.loadedLevelName);
-		ResetScene();
+		Game.Restart();
 	}
 
 	[Fact]
@@ -140,7 +140,7 @@ public class StartTests
 			string log = Log(() =>
 			{
 				Managers.ScreenMgr.NavigateTo(TScreen.ResetScreen);
-				ResetScene();
+				Game.Restart();
 			});
 			string asked = "askForReview: \"Enjoying the war?\" \"Rate us, Commander.\" after 5 launches, 12h first, every 12h";
 			Assert.Single(log.Split('\n'), l => l.Contains(asked));
@@ -202,7 +202,7 @@ public class StartTests
 		Assert.Equal("ResetScreen", Application.loadedLevelName);
 		// The server still answers the old version: taken back before the restart.
 		Managers.Initialization.CheckVersion(version);
-		ResetScene();
+		Game.Restart();
 	}
 
 	[Fact]
@@ -236,21 +236,7 @@ public class StartTests
 		}
 		Assert.Equal(2, log.Split("showAlert: \"New Version\" \"A new update is available!  Please update now.\" [Update]").Length - 1);
 		Assert.Single(log.Split('\n'), l => l.Contains("showWebView: https://play.google.com/store/apps/details?id=" + Managers.App.ANDROID_BUNDLE));
-		ResetScene();
-	}
-
-	// The ResetScreen scene holds the ResetController; the restart ends on Base.
-	static void ResetScene()
-	{
-		Game.Until(() => Application.loadedLevelName == "ResetScreen");
-		Game.Frames(1);
-		Host.Named("ResetController", null).AddComponent<ResetController>();
-		OnBase();
-	}
-
-	static void OnBase()
-	{
-		Game.Until(() => Managers.IsReady && Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		Game.Restart();
 	}
 
 	static void Hand(object manager, string handler, object reply)
