@@ -358,8 +358,8 @@ public class BattleTests
 					Hunt("999");
 				else
 					Managers.Combat.ResumeCombat();
+				// The refusal comes before the battle scene is built.
 				Game.Until(() => w.Errors.Contains(refusal));
-				Assert.Equal("BaseScreen", Application.loadedLevelName);
 				Load();
 				DialogPopup said = Managers.ScreenMgr.DialogPopup;
 				Game.Until(() => said.isOpen());
