@@ -80,7 +80,7 @@ public class AchievementTests
 			Assert.Equal("CombatScreen", Application.loadedLevelName);
 			int gold = Managers.Player.Gold;
 			Assert.True(popup.GetComponentsInChildren<tk2dButton>()[0].Press());
-			Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+			Game.Until(Game.OnBase);
 			Assert.False(popup.isOpen());
 			Assert.Equal(gold + 200, Managers.Player.Gold);
 			Assert.DoesNotContain(Managers.Achievement.getAchievements(), a => ((ServiceAchievementData)a).achievement_id == 1);

@@ -98,7 +98,7 @@ public class BattleTests
 		// An achievement completed by a victory holds the navigation until its popup is claimed.
 		if (Managers.Achievement.HasCompleted)
 			((Component)UnityEngine.Object.FindObjectOfType(typeof(AchievementPopup))).GetComponentsInChildren<tk2dButton>()[0].Press();
-		Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		Game.Until(Game.OnBase);
 	}
 
 	static string Sent(Action call)
@@ -366,7 +366,7 @@ public class BattleTests
 				Assert.Equal(refusal, said.messageLabel.text);
 				said.onTapNext();
 				Managers.ScreenMgr.NavigateBack();
-				Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+				Game.Until(Game.OnBase);
 			}
 	}
 
@@ -501,7 +501,7 @@ public class BattleTests
 			// OK confirms the outcome, and the game goes back to Base.
 			s.Outcome.OKButtonTapped();
 			Assert.False(s.Outcome.isOpen());
-			Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+			Game.Until(Game.OnBase);
 		}
 	}
 
@@ -528,7 +528,7 @@ public class BattleTests
 		s.Outcome.ShowVictory(new ServiceRewardData());
 		Assert.False(r.GoldTextSlot.gameObject.activeSelf || r.SPTextSlot.gameObject.activeSelf || r.itemGrid.gameObject.activeSelf);
 		s.Outcome.OKButtonTapped();
-		Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		Game.Until(Game.OnBase);
 
 		// The defeat's message leads to Base with its hint; Edit Deck leads to the squad editor.
 		Managers.ScreenMgr.NavigateTo(TScreen.Combat);
@@ -539,7 +539,7 @@ public class BattleTests
 		Assert.Equal("Fuse your units.", s.Outcome.messageLabel.text);
 		Assert.Equal("Fusion", s.Outcome.buttonLabel.text);
 		s.Outcome.onTapMessage();
-		Game.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		Game.Until(Game.OnBase);
 		Assert.Equal("1", Managers.ScreenMgr.ScreenParams["fuse"]);
 
 		Managers.ScreenMgr.NavigateTo(TScreen.Combat);

@@ -91,7 +91,7 @@ public class RepliesTests
 		Assert.Equal(0, money);
 
 		Managers.ForceStartup();
-		Game.Until(() => Managers.IsReady && Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		Game.Until(Game.OnBase);
 	}
 
 	static APIResponse Reply(string sections)

@@ -36,7 +36,7 @@ public class ScreenTests
 		ScreenManager sm = Managers.ScreenMgr;
 		if (sm.CurrentScreen != TScreen.Base || Application.loadedLevelName != "BaseScreen")
 			sm.NavigateTo(TScreen.Base, true);
-		Game.Until(() => sm.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen");
+		Game.Until(Game.OnBase);
 		Game.Frames(2);
 		while (sm.IsPopupOpen)
 		{

@@ -117,7 +117,7 @@ public class StartTests
 		{
 			for (int i = 0; i < managers.Length; i++)
 				down[i] |= managers[i].Status == TManagerStatus.Shutdown;
-			return Managers.IsReady && Managers.ScreenMgr.CurrentScreen == TScreen.Base && Application.loadedLevelName == "BaseScreen";
+			return Game.OnBase();
 		});
 
 		Assert.DoesNotContain(false, down);
