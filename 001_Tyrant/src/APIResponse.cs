@@ -2,6 +2,7 @@ using UnityEngine;
 using Tyrant;
 
 using System.Collections.Generic;
+using System.Globalization;
 using Tyrant.Utils;
 
 /// <summary>
@@ -243,27 +244,27 @@ public class APIResponse : GameServiceResponse
         {
             // Each store rate changes only when its key is present. The fallback string "0" parses
             // as zero.
-            Managers.Store.SC_BASE = float.Parse(JSONUtils.ToJSONString(json, "sc_b", "0"));
+            Managers.Store.SC_BASE = float.Parse(JSONUtils.ToJSONString(json, "sc_b", "0"), CultureInfo.InvariantCulture);
         }
 
         if (json.HasField("sc_e"))
         {
-            Managers.Store.SC_EXP = float.Parse(JSONUtils.ToJSONString(json, "sc_e", "0"));
+            Managers.Store.SC_EXP = float.Parse(JSONUtils.ToJSONString(json, "sc_e", "0"), CultureInfo.InvariantCulture);
         }
 
         if (json.HasField("hc_f"))
         {
-            Managers.Store.HC_FREE = float.Parse(JSONUtils.ToJSONString(json, "hc_f", "0"));
+            Managers.Store.HC_FREE = float.Parse(JSONUtils.ToJSONString(json, "hc_f", "0"), CultureInfo.InvariantCulture);
         }
 
         if (json.HasField("hc_ph"))
         {
-            Managers.Store.HC_PER_HOUR = float.Parse(JSONUtils.ToJSONString(json, "hc_ph", "0"));
+            Managers.Store.HC_PER_HOUR = float.Parse(JSONUtils.ToJSONString(json, "hc_ph", "0"), CultureInfo.InvariantCulture);
         }
 
         if (json.HasField("hc_e"))
         {
-            Managers.Store.HC_EXP = float.Parse(JSONUtils.ToJSONString(json, "hc_e", "0"));
+            Managers.Store.HC_EXP = float.Parse(JSONUtils.ToJSONString(json, "hc_e", "0"), CultureInfo.InvariantCulture);
         }
 
         // Only these three steps wait on IsReady. The manager calls above run regardless, and when

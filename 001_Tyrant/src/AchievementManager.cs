@@ -187,9 +187,9 @@ public class AchievementManager : GameManager
 
 	public void recordPvpRating( int rating )
 	{
-		recordProgress( ACHIEVEMENT_PVP_1000, rating / 1000.0f );
-		recordProgress( ACHIEVEMENT_PVP_2000, rating / 2000.0f );
-		recordProgress( ACHIEVEMENT_PVP_4000, rating / 4000.0f );
+		recordProgress( ACHIEVEMENT_PVP_1000, rating * 100.0f / 1000.0f );
+		recordProgress( ACHIEVEMENT_PVP_2000, rating * 100.0f / 2000.0f );
+		recordProgress( ACHIEVEMENT_PVP_4000, rating * 100.0f / 4000.0f );
 	}
 
 	/// <summary>

@@ -19,8 +19,8 @@ public class AppManager : GameManager
 	public bool ResetButtonActive = false;
 	public string AssetUrl = "http://cdn.example/havoc/asset_bundles/";
 	public string DevUrl = "https://havoc-dev.example/";
-	public string LiveUrl = "http://mobile.game.example/";
-	public string StagingUrl = "http://mobile-staging.game.example/";
+	public string LiveUrl = "https://mobile.game.example/";
+	public string StagingUrl = "https://mobile-staging.game.example/";
 	public string ZaldatraServerUrl
 	{
 		get

@@ -32,8 +32,7 @@ public class BattleCamera : MonoBehaviour
         shakeAmount = amount;
         this.duration = duration;
         shakeTotal = shakeAmount/duration;
-        // startPos is recorded but never read back, so the shake ends wherever the last random
-        // offset left the camera.
+        // The camera goes back to startPos once the shake has died down.
         startPos = transform.position;
     }
 
@@ -48,6 +47,7 @@ public class BattleCamera : MonoBehaviour
             if(shakeAmount <= 0f)
             {
                 shaking = false;
+                transform.position = startPos;
             }
         }
     }
@@ -153,6 +153,8 @@ public class BattleCamera : MonoBehaviour
         timewarpParams.Add("onupdatetarget", this.gameObject);
         timewarpParams.Add("oncomplete", "finishTimewarp");
         timewarpParams.Add("oncompletetarget", this.gameObject);
+        // The tween runs on unscaled time, since the time scale it changes would slow it down.
+        timewarpParams.Add("ignoretimescale", true);
         iTween.ValueTo(this.gameObject, timewarpParams);
     }
 

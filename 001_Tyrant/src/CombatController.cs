@@ -309,6 +309,8 @@ public class CombatController : MonoBehaviour
             attachReticle(null, true);
             highlightedEntity = null;
         }
+        if (activeReticle.transform.parent == entity.getTransform())
+            attachReticle(null, true);
         updateTargetPointer(highlightedEntity);
     }
 
@@ -396,6 +398,7 @@ public void loadMeshFromBundle(string assetName, Transform asset)
         // Stops every coroutine on this component, not just the death sequence.
         StopAllCoroutines();
         Time.timeScale = 1;
+        isPaused = false;
     }
 
     /// <summary>

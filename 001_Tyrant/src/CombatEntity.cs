@@ -294,7 +294,7 @@ public class CombatEntity : Entity
 			if(this.path != null)
 				this.path.Clear();
 
-			dest = Vector3.zero;
+			this.dest = Vector3.zero;
 			finalDest = Vector3.zero;
 			this.currentSpeed = this.speed;
 			this.slowingDown = false;
@@ -617,6 +617,7 @@ public class CombatEntity : Entity
 	{
 		//stop setting status effects after unit is dead
 		if(isDead)return;
+		statusEffectMap.Remove(effect_id);
 		if(statusMap.ContainsKey(effect_id))
 		{
 			Transform effect = (Transform)statusMap[effect_id];
@@ -630,13 +631,15 @@ public class CombatEntity : Entity
 	{
 		//stop setting status effects after unit is dead
 		if(isDead)return;
-		// Visuals are destroyed but the map keeps its entries, so a later setStatusEffect with the
-		// same id spawns nothing.
+		// Visuals are destroyed and both maps emptied, so a later setStatusEffect with the same id
+		// spawns its visual again.
 		foreach(Transform effect in statusMap.Values)
 		{
 			if((UnityEngine.Object)effect!=null)
 				GameObject.Destroy(effect.gameObject);
 		}
+		statusMap.Clear();
+		statusEffectMap.Clear();
 	}
 	
 	//use this to orientate the unit towards its target
@@ -895,9 +898,9 @@ public class CombatEntity : Entity
 			showHealthBar();
 		}
 
-		if(health <= 0)
+		// A unit that is already dead does not die again.
+		if(health <= 0 && !isDead)
 		{
-			// die runs every time this is reached, including for a unit that is already dead.
 			die();
 		}
 	}

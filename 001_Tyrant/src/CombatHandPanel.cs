@@ -70,14 +70,17 @@ public class CombatHandPanel : MonoBehaviour {
     }
 
     /// <summary>
-    /// Picks uniformly among the UIDs in the hand. With an empty hand Random.Range(0, 0) returns 0
-    /// and the index throws.
+    /// Picks uniformly among the UIDs in the hand. With an empty hand nothing is played.
     /// </summary>
     public void PlayRandomCard() {
         List<int> cardUids = new List<int>();
 
         foreach (KeyValuePair<string, ServiceCombatCardMapData> kvp in _cards) {
             cardUids.Add(kvp.Key.ToInt());
+        }
+
+        if (cardUids.Count == 0) {
+            return;
         }
 
         OnChooseHandCard(cardUids[UnityEngine.Random.Range(0, cardUids.Count)]);

@@ -35,7 +35,10 @@ public class CombatHealthBar : MonoBehaviour {
 		float fromValue = _value;
 		fromValue = Mathf.Clamp(fromValue, 0, Capacity);
 		_value = Mathf.Clamp(value, 0, Capacity);
-		DisplayValue(_value);
+		if (Animate)
+			DoAnimation(fromValue, _value);
+		else
+			DisplayValue(_value);
 	}
 
 	private void DoAnimation(float fromValue, float toValue) {

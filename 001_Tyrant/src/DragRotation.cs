@@ -45,6 +45,13 @@ public class DragRotation : MonoBehaviour
 		FingerGestures.OnDragEnd += onDragEnd;
 	}
 
+	void OnDisable()
+	{
+		FingerGestures.OnDragBegin -= onDragBegin;
+		FingerGestures.OnDragMove -= onDragMove;
+		FingerGestures.OnDragEnd -= onDragEnd;
+	}
+
 	private void onDragBegin(Vector2 fingerPos, Vector2 startPos)
 	{
 		RaycastHit hit = new RaycastHit();

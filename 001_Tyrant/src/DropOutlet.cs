@@ -75,9 +75,11 @@ public class DropOutlet : MonoBehaviour
 				// TargetObject must be set; with no receiver for the message, Unity logs an error.
 				TargetObject.SendMessage(ReceivedItemMessage, item);
 
+				return true;
+
 		  }
 
-		  return true;
+		  return false;
 
 	 }
 }

@@ -143,6 +143,9 @@ public class FusionPopup : Popup
 		// Slots are filled in order: cards first, then items, then the rest are hidden, so slots
 		// must hold at least as many entries as both lists together.
 		int index = 0;
+		// Units picked for the previous recipe are let go first, so they can be picked again.
+		foreach (FusionSlot slot in slots)
+			slot.clear();
 		//Load Card requirements
 		for (index = 0; index < fusionData.CardRequirements.Count; index++)
 		{

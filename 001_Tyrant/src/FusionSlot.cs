@@ -73,6 +73,7 @@ public class FusionSlot : MonoBehaviour
 
 	public void clear()
 	{
+		unit_index = 0;
 		gameObject.SetActive(false);
 	}
 

@@ -18,6 +18,8 @@ public class GetUserCardsReponse : GameServiceResponse
         Cards = new List<ServiceCardData>();
         int count = 0;
         JSONObject cards = json.GetField("user_cards");
+        if (cards == null)
+            return;
         // user_cards is keyed by card ID. count pairs each value with its key and advances past
         // skipped entries too.
         foreach (JSONObject j in cards.list)

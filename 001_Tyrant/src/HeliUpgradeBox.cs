@@ -29,6 +29,7 @@ public class HeliUpgradeBox : SwipeElement
 	{
 		_index = index;
 		upgradeDefinition = data as ServiceUpgradeDefinition;
+		tk2dTextMesh label = nameLabel;
 
 		unitThumbnail.gameObject.SetActive(false);
 		heliThumbnail.gameObject.SetActive(false);
@@ -40,9 +41,8 @@ public class HeliUpgradeBox : SwipeElement
 		// image.
 		if (upgradeDefinition.EquipmentID > 0)
 		{
-			// Sends later text and color changes to the equipment thumbnail's label; this field
-			// stays changed for later calls.
-			nameLabel = equipmentThumbnail.nameLabel;
+			// The colour below goes to the equipment thumbnail's label for this upgrade only.
+			label = equipmentThumbnail.nameLabel;
 			equipmentThumbnail.gameObject.SetActive(true);
 			equipmentThumbnail.Load(upgradeDefinition.EquipmentID);
 			
@@ -89,17 +89,17 @@ public class HeliUpgradeBox : SwipeElement
 
 		if (nextlevel == null)
 		{
-			nameLabel.color = Color.gray;
+			label.color = Color.gray;
 			readyAnimation.gameObject.SetActive(false);
 		} 
 		else if (nextlevel.PlayerLevelReq > Managers.Player.Level || nextlevel.RatingReq > Managers.Player.TrophyRating) 
 		{
-			nameLabel.color = Color.red;
+			label.color = Color.red;
 			readyAnimation.gameObject.SetActive(false);
 		}
 		else
 		{
-			nameLabel.color = Color.white;
+			label.color = Color.white;
 			// The ready animation plays only when no other upgrade is in progress.
 			readyAnimation.gameObject.SetActive(Managers.Upgrade.isUpgrading() == false);
 		}

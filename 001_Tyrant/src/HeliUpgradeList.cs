@@ -93,10 +93,10 @@ public class HeliUpgradeList : SwipeGrid
 			if(complete2 && !complete1)
 				return -1;
 
-			if(def1.Card != def2.Card)
+			if(def1.Card != def2.Card && Managers.Card.getCardRarity(def1.Card) != Managers.Card.getCardRarity(def2.Card))
 				return Managers.Card.getCardRarity(def1.Card).CompareTo(Managers.Card.getCardRarity(def2.Card));
 
-			if(def1.EquipmentID != def2.EquipmentID)
+			if(def1.EquipmentID != def2.EquipmentID && Managers.Equipment.getEquipmentRarity(def1.EquipmentID) != Managers.Equipment.getEquipmentRarity(def2.EquipmentID))
 				return Managers.Equipment.getEquipmentRarity(def1.EquipmentID).CompareTo(Managers.Equipment.getEquipmentRarity(def2.EquipmentID));
 
 			if(def1.Order < def2.Order)

@@ -97,7 +97,8 @@ public class HelicarrierButton : MonoBehaviour {
 		}
 		
 		ensureTooltip();
-		
+		// Follows the heli on screen when the base camera pans or zooms.
+		updatePosition();
 	}
 	
 	public bool isEnabled()

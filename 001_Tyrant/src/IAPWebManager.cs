@@ -37,7 +37,7 @@ public class IAPWebManager : IAPManager, IPurchaseManager
 		
 		if (item == null)
 		{
-			Messenger.Broadcast("IAP_PURCHASE_FAILED");
+			Messenger<string>.Broadcast("IAP_PURCHASE_FAILED", "Unknown item " + identifier);
 			return;
 		}
 		

@@ -102,6 +102,7 @@ public class InitializationManager : GameManager
 		{
             float unpauseTime = Time.realtimeSinceStartup;
 			eventProperties.Add("time_in_background", (int) (unpauseTime - _startTime) );
+			_startTime = unpauseTime;
             HandleNewSession(true);
 		}
 		

@@ -67,6 +67,7 @@ public class Patrol : MonoBehaviour
 	void OnDisable()
 	{
 		StopAllCoroutines();
+		isInBehavior = false;
 	}
 
 	IEnumerator FlyToward(Vector3 finalPosition)

@@ -73,9 +73,9 @@ public class ScrambleText : MonoBehaviour
 				if (letter.waitTime < 0)
 				{
 					letter.waitTime = letter.waitDelay;
-					// Range(0,100) gives 0 to 99. With chance 0.1 the test passes for 0 to 10, so
-					// 11 in 100.
-					if (UnityEngine.Random.Range(0, 100) <= (switchChance * 100))
+					// Range(0,100) gives 0 to 99. With chance 0.1 the test passes for 0 to 9, so
+					// 10 in 100.
+					if (UnityEngine.Random.Range(0, 100) < (switchChance * 100))
 					{
 						letter.waitTime = switchDelay;
 						// Restores the true character before moving to a new position, then waits

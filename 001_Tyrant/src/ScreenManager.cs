@@ -42,6 +42,7 @@ public partial class ScreenManager : GameManager
 	private TScreen _curScreen;
 	private TScreen _nextScreen;
 	private bool _isLoading;	
+	private bool _isNavigating;
 	private ArrayList _queuedNavigate; // when awards should be displayed after recent match end
 
     // Popup management
@@ -99,6 +100,7 @@ public partial class ScreenManager : GameManager
 
 		StopAllCoroutines();
 		_isLoading = false;
+		_isNavigating = false;
 		isFading = false;
 		_curScreen = TScreen.None;
 		_nextScreen = TScreen.None;
@@ -146,6 +148,9 @@ public partial class ScreenManager : GameManager
     public bool NavigateTo(TScreen screen, bool force = false, string param = "")
     {
         Debug.Log("current level: " + Application.loadedLevelName + ", loading level: " + screen.ToString());
+        // A screen that is still loading finishes first; a request made meanwhile is dropped.
+        if (_isNavigating)
+            return false;
         // Set before the checks below, so a request refused during loading is still taken up by
         // BecameReady once the managers are ready.
         _nextScreen = screen;
@@ -288,6 +293,7 @@ public partial class ScreenManager : GameManager
     /// </summary>
     private IEnumerator LoadScreen(string screenName)
     {
+        _isNavigating = true;
         float startTime = Time.time;
 
         // don't load until fade is over
@@ -348,6 +354,7 @@ public partial class ScreenManager : GameManager
 
         _curScreen = _nextScreen;
         _nextScreen = TScreen.None;
+        _isNavigating = false;
         Messenger.Broadcast("SCREEN_LOADED");
 
         DialogPopup.onScreenLoaded();
@@ -556,13 +563,13 @@ public partial class ScreenManager : GameManager
     {
         ShadowBG.gameObject.SetActive(true);
 
-        // At alpha 0.75 or below the fade restarts from 0, so a shadow that is already showing can
-        // flicker briefly.
+        // At alpha 0.75 or below the fade runs on from the current alpha, so a shadow that is
+        // already showing stays as it is.
         if(ShadowBG.color.a <= 0.75f)
         {
             iTween.Stop(ShadowBG.gameObject);
             Hashtable ht = new Hashtable();
-            ht.Add("from", 0f);
+            ht.Add("from", ShadowBG.color.a);
             ht.Add("to", 0.75f);
             ht.Add("time", 0.2f);
             ht.Add("onupdate", "setShadowAlpha");
@@ -625,6 +632,7 @@ public partial class ScreenManager : GameManager
             // This repeats until a popup of lower or equal priority is active or none is left, so
             // a low-priority request can close several popups.
             Popup temp = _activePopup;
+            HidePopup(temp);
             DequeuePopup(temp);
             Open(popup);
         }
@@ -838,9 +846,8 @@ public partial class ScreenManager : GameManager
 		}
 		
 		NotificationDisplay newNotify = (NotificationDisplay)Instantiate(NotifyTemplate);
-		// X comes from the camera's native width, while Y comes from the scaled height taken in
-		// Awake.
-		newNotify.transform.position = new Vector3(ActiveCamera.nativeResolutionWidth/2, ScreenHeight/2, NotificationLayer);
+		// X and Y come from the scaled width and height taken in Awake.
+		newNotify.transform.position = new Vector3(ScreenWidth/2, ScreenHeight/2, NotificationLayer);
 		newNotify.Notify(message, NotificationDisplayTime, NotificationFadeTime);
 	}
 }

@@ -121,7 +121,7 @@ public class StoreGridBox : SwipeElement
 			if(!string.IsNullOrEmpty(storeData.AnimImage)) {
 				Managers.Sprite.SwapSprite(image, TSprite.UI, "black_pixel");
 				Transform newImage = (Transform)UnityEngine.Object.Instantiate(Resources.Load("Game Objects/Store/"+storeData.AnimImage, typeof(Transform)));
-				newImage.parent = transform;
+				newImage.parent = image.transform;
 				newImage.localPosition = Vector3.zero;
 				
 			} else if(!string.IsNullOrEmpty(storeData.WebImage)) {

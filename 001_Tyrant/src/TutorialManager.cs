@@ -533,7 +533,7 @@ public class TutorialManager : GameManager
 
 		if (_elementsNotFound)
 		{
-			Debug.LogWarning("elements not found for tutorial " + CurrentTutorial.ID + ", step " + CurrentStep.ID);
+			Debug.LogWarning("elements not found for " + (_currentGuide ? "guide " + _currentGuide.ID : "tutorial " + CurrentTutorial.ID) + ", step " + CurrentStep.ID);
 			return;
 		}
 		
@@ -622,7 +622,8 @@ public class TutorialManager : GameManager
 							preReq.Satisfied = preReq.Equals(flaq);
 				}
 				
-				if (IsCurrentStepSatisfied(CurrentStep))
+				// The last step ends the guide; any other step waits for the next one's requirements.
+				if (IsCurrentStepSatisfied(CurrentStep) && (NextStep == null || IsNextStepSatisfied(NextStep)))
 				{
 					GotoNextGuideStep();
 				}

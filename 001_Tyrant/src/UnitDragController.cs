@@ -83,7 +83,7 @@ public class UnitDragController : MonoBehaviour
 
     protected void FingerGestures_OnFingerDragMove(int fingerIndex, Vector2 fingerPos, Vector2 delta)
     {
-        if (dragElement == null)
+        if (dragElement == null || fingerIndex != _dragFingerIndex)
         {
             return;
         }

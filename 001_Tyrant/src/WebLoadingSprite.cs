@@ -57,6 +57,8 @@ public class WebLoadingSprite : MonoBehaviour {
 	// This is called when a custom unit image has been downloaded from the web
 	private void ImageLoaded(GameObject sprite)
 	{
+		// A download that was asked for earlier may have finished first; only one stays.
+		ClearWebSprite();
 		sprite.transform.parent = this.transform;
 		sprite.transform.localPosition = Vector3.zero;
 		// Done loading images

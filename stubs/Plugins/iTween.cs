@@ -1,6 +1,7 @@
 // Stand-in for the iTween animation library. Each tween is an iTween component on the tweened
 // object, stepped by its Update over Time.deltaTime; it calls the named "onupdate" and "oncomplete"
 // methods by SendMessage on their targets. Easing is iTween's default (easeOutExpo) or "linear".
+// With "ignoretimescale" it steps over the unscaled frame time instead.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,6 +18,7 @@ public class iTween : MonoBehaviour
 	private float _time;
 	private float _delay;
 	private float _elapsed;
+	private float _realtime;
 	private bool _linear;
 	private bool _started;
 	private bool _done;
@@ -66,6 +68,7 @@ public class iTween : MonoBehaviour
 		tween._time = Number(args, "time", 1f);
 		tween._delay = Number(args, "delay", 0f);
 		tween._linear = "linear".Equals(args["easetype"]);
+		tween._realtime = Time.realtimeSinceStartup;
 		if (kind == Kind.Value)
 		{
 			tween._isVector = args["from"] is Vector3;
@@ -94,7 +97,8 @@ public class iTween : MonoBehaviour
 	{
 		if (_done)
 			return;
-		float dt = Time.deltaTime;
+		float dt = true.Equals(_args["ignoretimescale"]) ? Time.realtimeSinceStartup - _realtime : Time.deltaTime;
+		_realtime = Time.realtimeSinceStartup;
 		if (_delay > 0f)
 		{
 			_delay -= dt;

@@ -307,10 +307,13 @@ public class BehaviourTests
 		Game.Ready();
 		CombatHealthBar bar = Make<CombatHealthBar>(b => b.Gauge.scale = new Vector3(1, 2, 1));
 		bar.SetHealth(50);
+		Game.Frames(40);
 		Assert.Equal(new Vector3(1, 1, 1), bar.Gauge.scale);
 		bar.AdjustHealth(80);
+		Game.Frames(40);
 		Assert.Equal(2f, bar.Gauge.scale.y);
 		bar.AdjustHealth(-170);
+		Game.Frames(40);
 		Assert.Equal(0f, bar.Gauge.scale.y);
 		Drop(bar);
 
@@ -411,7 +414,7 @@ public class BehaviourTests
 		Receiver receiver = Host.Named("BehaviourTests receiver", null).AddComponent<Receiver>();
 		DropOutlet outlet = Make<DropOutlet>(o => { o.ZoneID = "squad"; o.TargetObject = receiver.gameObject; o.ReceivedItemMessage = "OnItemDropped"; });
 		Draggable item = Make<Draggable>(d => d.AllowedDropZones = new[] { "Squad", "reserve" });
-		Assert.True(outlet.DropItem(item));
+		Assert.False(outlet.DropItem(item));
 		Assert.Null(receiver.Got);
 		item.AllowedDropZones = new[] { "reserve", "squad" };
 		Assert.True(outlet.DropItem(item));

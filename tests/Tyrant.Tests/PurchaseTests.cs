@@ -32,9 +32,10 @@ public class PurchaseTests
 		GameObject managers = Game.Ready();
 		JsonObject ios = Offer("iOS", "com.priletia.tyrant.t10", 120), web = Offer("Web", "com.priletia.tyrant.t20", 250);
 		int updated = 0, failed = 0, succeeded = 0;
-		Callback onUpdated = () => updated++, onFailed = () => failed++, onSucceeded = () => succeeded++;
+		Callback onUpdated = () => updated++, onSucceeded = () => succeeded++;
+		Callback<string> onFailed = message => failed++;
 		Messenger.AddListener("IAP_ITEMS_UPDATED", onUpdated);
-		Messenger.AddListener("IAP_PURCHASE_FAILED", onFailed);
+		Messenger<string>.AddListener("IAP_PURCHASE_FAILED", onFailed);
 		Messenger.AddListener("IAP_PURCHASE_SUCCESS", onSucceeded);
 		try
 		{
@@ -64,7 +65,7 @@ public class PurchaseTests
 		finally
 		{
 			Messenger.RemoveListener("IAP_ITEMS_UPDATED", onUpdated);
-			Messenger.RemoveListener("IAP_PURCHASE_FAILED", onFailed);
+			Messenger<string>.RemoveListener("IAP_PURCHASE_FAILED", onFailed);
 			Messenger.RemoveListener("IAP_PURCHASE_SUCCESS", onSucceeded);
 			GameData.Game["identifiers"].AsArray().Remove(ios);
 			GameData.Game["identifiers"].AsArray().Remove(web);

@@ -44,10 +44,11 @@ namespace Tyrant.Data
 		}
 
 		/// <summary>
-		/// Every requirement must be Satisfied; an empty Requirements list counts as satisfied.
+		/// Every requirement must be Satisfied; an empty or unset Requirements list counts as satisfied.
 		/// </summary>
 		public bool PreReqSatisfied{
 			get{
+				if(Requirements == null){return true;}
 				foreach(var req in Requirements){
 					if(!req.Satisfied){return false;}
 				}
