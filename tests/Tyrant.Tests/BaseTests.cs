@@ -175,6 +175,17 @@ public class BaseTests
 			Assert.Equal(new[] { true, true, false, false, true, false, false }, System.Array.ConvertAll(spots, s => s.isEnabled()));
 			Assert.Equal(new[] { true, true, false, false, true, false, false }, System.Array.ConvertAll(spots, s => s.getTooltip().gameObject.activeSelf));
 
+			// Panning the base camera takes the tooltips along with their hotspots.
+			home.heliCamera.gameObject.AddComponent<CameraDrag>();
+			Vector3 before = spots[0].getTooltip().transform.position;
+			Input.SetPointer(true, new Vector3(100, 100, 0));
+			Game.Frames(1);
+			Input.SetPointer(true, new Vector3(300, 100, 0));
+			Game.Frames(2);
+			Input.SetPointer(false, new Vector3(300, 100, 0));
+			Assert.NotEqual(before, spots[0].getTooltip().transform.position);
+			Assert.Equal(home.getHeliScreenPosition(HelicarrierButton.HELI_GENERATOR) + new Vector3(0, -30, 0), spots[0].getTooltip().transform.position);
+
 			Managers.Mission.CurrentCampaigns = Completed(1, 2);
 			Managers.Fusion.setFusionData(fusions);
 			Assert.Equal(new[] { true, true, true, true, true, false, false }, System.Array.ConvertAll(spots, s => s.isEnabled()));

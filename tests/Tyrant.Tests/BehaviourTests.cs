@@ -140,6 +140,11 @@ public class BehaviourTests
 			battle.zoom(40, 0.3f, true);
 			Game.Frames(20);
 			Assert.Equal(40f, battle.camera.fieldOfView, 3);
+
+			// A warp down to a standstill still ends on time.
+			battle.timewarp(0, 0.3f);
+			Game.Frames(30);
+			Assert.Equal(0f, Time.timeScale, 3);
 		}
 		finally
 		{
@@ -176,6 +181,14 @@ public class BehaviourTests
 		FingerGestures.RaiseDragMove(new Vector2(5, 5), new Vector2(300, 0));
 		Assert.Equal(idle, turn(), 2);
 		FingerGestures.RaiseDragEnd(new Vector2(5, 5));
+
+		// A drag while it is switched off does not carry over once it is back on.
+		spin.enabled = false;
+		FingerGestures.RaiseDragBegin(Centre, Centre);
+		FingerGestures.RaiseDragMove(Centre, new Vector2(300, 0));
+		spin.enabled = true;
+		Assert.Equal(idle, turn(), 2);
+		FingerGestures.RaiseDragEnd(Centre);
 		Drop(spin);
 	}
 
@@ -198,6 +211,13 @@ public class BehaviourTests
 		Assert.Equal(7f, far.y, 3);
 		Game.Until(() => patrol.transform.position.z < 0.11f, 10);
 		Assert.Equal(7f, patrol.transform.position.y, 3);
+
+		// Switched off and on during a trip, it patrols on: the next trip brings it home.
+		Game.Until(() => patrol.transform.position.z > 5, 10);
+		patrol.enabled = false;
+		Game.Frames(1);
+		patrol.enabled = true;
+		Game.Until(() => patrol.transform.position.z < 0.11f, 10);
 		Drop(patrol);
 	}
 
@@ -350,6 +370,13 @@ public class BehaviourTests
 		Assert.Equal("cards.xml", web.transform.Cast<Transform>().Single().name);
 		web.SetSprite(TSprite.UI, "unit_icon", url, false);
 		Game.Frames(30);
+		Assert.Single(web.transform.Cast<Transform>());
+
+		// An image asked for before the last one arrives after it; only one stays.
+		web.SetSprite(TSprite.UI, "unit_icon", Game.ServerUrl + "assets/tutorial.xml", false);
+		web.SetSprite(TSprite.UI, "unit_icon", url);
+		Game.Until(() => web.transform.Cast<Transform>().Any(t => t.name == "tutorial.xml"));
+		Game.Frames(1);
 		Assert.Single(web.transform.Cast<Transform>());
 
 		web.SetSprite(TSprite.UI, "unit_icon", null);

@@ -62,6 +62,7 @@ public class PopupTests
 			// A lower priority takes every higher one off the stacks before it shows.
 			sm.Open(a);
 			sm.Open(low);
+			Assert.False(a.isOpen() || a.gameObject.activeSelf);
 			Assert.True(low.isShowing());
 			Assert.Equal(-1000f, low.transform.position.z);
 			sm.Close(low);
@@ -119,7 +120,7 @@ public class PopupTests
 		NotificationDisplay[] all = shown();
 		Assert.Single(all);
 		Assert.Equal("second", all[0].label.text);
-		Assert.Equal(new Vector3(sm.ActiveCamera.nativeResolutionWidth / 2, sm.ScreenHeight / 2, -1250), all[0].transform.position);
+		Assert.Equal(new Vector3(sm.ScreenWidth / 2, sm.ScreenHeight / 2, -1250), all[0].transform.position);
 
 		Game.Frames(20);
 		Assert.Single(shown());

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -112,6 +113,14 @@ public class ResearchTests
 		try
 		{
 			home = BaseScene.Build();
+			// A box that first showed an equipment research names a facility on its own label.
+			ServiceUpgradeDefinition equipment = (ServiceUpgradeDefinition)Managers.Upgrade.getUpgradeDefinitions().Find(d => ((ServiceUpgradeDefinition)d).Category == 4);
+			home.onTapUpgradeHeli(equipment.UpgradeID);
+			Assert.Equal(new List<int> { equipment.UpgradeID }, Listed(home));
+			Array.Find(home.upgradePopup.categoryButtons, tab => tab.categoryID == 1).onTapped();
+			Listed(home);
+			HeliUpgradeBox box = home.upgradePopup.upgradeList.GetComponentsInChildren<HeliUpgradeBox>()[0];
+			Assert.Equal(Managers.Upgrade.getDefinition(Def(box)).Name, box.transform.Cast<Transform>().First(t => t.name == "nameLabel").GetComponent<tk2dTextMesh>().text);
 			home.onTapUpgradeHeli(UpgradeManager.SQUAD_UPGRADE);
 			List<ServiceUpgradeDefinition> facilities = Managers.Upgrade.getUpgradeDefinitions().ConvertAll(d => (ServiceUpgradeDefinition)d).FindAll(d => d.Category == 1);
 			facilities.Sort((a, b) => a.Order.CompareTo(b.Order));

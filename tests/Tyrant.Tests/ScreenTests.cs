@@ -134,8 +134,12 @@ public class ScreenTests
 			Assert.Equal(0, away + loads);
 
 			Assert.True(sm.NavigateTo(TScreen.Base, true));
+			// Another request while the screen loads is dropped: one load, and it lands.
+			Assert.False(sm.NavigateTo(TScreen.Map));
 			Assert.Equal(1, away);
 			Game.Until(() => loads == 1);
+			Game.Frames(90);
+			Assert.Equal(1, loads);
 			Assert.Equal(TScreen.Base, sm.CurrentScreen);
 		}
 		finally

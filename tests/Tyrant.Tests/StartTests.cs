@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -15,7 +16,22 @@ public class StartTests
 	[Fact]
 	public void StartReachesReadyOnBaseWithTheServersData()
 	{
-		GameObject boot = Game.Ready();
+		// On a device whose region writes decimals with a comma, the server's rates read as sent.
+		_ = Game.ServerUrl;
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		GameObject boot;
+		try
+		{
+			boot = Game.Ready();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+		Assert.Equal(float.Parse((string)GameData.Config["sc_e"], CultureInfo.InvariantCulture), Managers.Store.SC_EXP);
 
 		foreach (GameManager m in boot.GetComponentsInChildren<GameManager>())
 			Assert.True(m.Status == TManagerStatus.Started, m.GetType().Name + " is " + m.Status);

@@ -127,6 +127,18 @@ public class StoreTests
 			Assert.Equal(1500.ToString("n0"), shown.costLabel.text);
 			Assert.True(shown.costIcon.gameObject.activeSelf);
 			Assert.True(Tile(store.storeBanner.grid, "Mesh").blackOut.gameObject.activeSelf);
+
+			// A purchase redraws the tiles, and the animated image of the last drawing goes.
+			System.Func<int> spins = () => System.Array.FindAll(store.storeBanner.grid.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("spin")).Length;
+			Assert.Equal(1, spins());
+			int updates = 0;
+			Callback onUpdate = () => updates++;
+			Messenger.AddListener("STORE_ITEMS_UPDATED", onUpdate);
+			Tile(store.storeBanner.grid, "Plain").OnTapped();
+			Game.Until(() => updates > 0);
+			Messenger.RemoveListener("STORE_ITEMS_UPDATED", onUpdate);
+			Game.Frames(2);
+			Assert.Equal(1, spins());
 		}
 		finally
 		{
