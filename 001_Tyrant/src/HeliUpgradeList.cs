@@ -80,7 +80,7 @@ public class HeliUpgradeList : SwipeGrid
     	
     	
 		// Order: incomplete before completed, then card rarity, then equipment rarity, then Order
-		// ascending. Each rarity is compared only when the two ids differ.
+		// ascending. A rarity decides only when the two ids and their rarities differ.
 		_dataSource.Sort((a, b) =>  {
 			var def1 = a as ServiceUpgradeDefinition;
 			var def2 = b as ServiceUpgradeDefinition;
