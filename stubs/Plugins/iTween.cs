@@ -20,6 +20,7 @@ public class iTween : MonoBehaviour
 	private float _elapsed;
 	private float _realtime;
 	private bool _linear;
+	private bool _unscaled;
 	private bool _started;
 	private bool _done;
 	private bool _isVector;
@@ -68,6 +69,7 @@ public class iTween : MonoBehaviour
 		tween._time = Number(args, "time", 1f);
 		tween._delay = Number(args, "delay", 0f);
 		tween._linear = "linear".Equals(args["easetype"]);
+		tween._unscaled = true.Equals(args["ignoretimescale"]);
 		tween._realtime = Time.realtimeSinceStartup;
 		if (kind == Kind.Value)
 		{
@@ -97,7 +99,7 @@ public class iTween : MonoBehaviour
 	{
 		if (_done)
 			return;
-		float dt = true.Equals(_args["ignoretimescale"]) ? Time.realtimeSinceStartup - _realtime : Time.deltaTime;
+		float dt = _unscaled ? Time.realtimeSinceStartup - _realtime : Time.deltaTime;
 		_realtime = Time.realtimeSinceStartup;
 		if (_delay > 0f)
 		{
